@@ -1,0 +1,14 @@
+using System;
+
+namespace Dorvero.Core.Communication.Library
+{
+  public class DorveroCookieEventArgs
+  {
+    public DorveroCookieEventArgs(DorveroCookie item)
+    {
+      Item = item ?? throw new ArgumentNullException(nameof(item));
+    }
+
+    public DorveroCookie Item { get; }
+  }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Dorvero.Core.Config.Library
+{
+  public class DictionaryItemCollection : List<DictionaryItem>
+  {
+
+  }
+}

@@ -1,0 +1,8 @@
+namespace Dorvero.Core.Debugging.Library
+{
+  public enum MessageType
+  {
+    Send,
+    Receive
+  }
+}

@@ -1,0 +1,8 @@
+namespace Dorvero.Core.MivaTra.DocumentStructure
+{
+  public enum DocumentStructureDisplayMode
+  {
+    Date,
+    Ref
+  }
+}

@@ -1,0 +1,9 @@
+namespace Dorvero.Core.MivaTra.DocumentStructure
+{
+  public enum DocumentStructureNodeOrdre
+  {
+    AllNote,
+    BelowSelected,
+    RefOnly
+  }
+}

@@ -1,0 +1,28 @@
+namespace Dorvero.Core.MivaTra.DorveroParameter.Library
+{
+    public class ParameterTab
+    {
+        public ParameterTab(string key) : this(key, string.Empty)
+        {
+        }
+
+        public ParameterTab(string key, string title)
+        {
+            Key = key;
+            Title = title;
+        }
+
+        public string Key { get; }
+        public string Title { get; private set; }
+
+        public void SetTitle(string title)
+        {
+            Title = title;
+        }
+
+        public override string ToString()
+        {
+            return $"{Key} '{Title}'";
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dorvero.Core.MivaTra.FileServer
+{
+  public enum FileServerMessageType
+  {
+    Message,
+    Error,
+    Note
+  }
+}

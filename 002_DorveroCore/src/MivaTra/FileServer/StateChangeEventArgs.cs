@@ -1,0 +1,12 @@
+namespace Dorvero.Core.MivaTra.FileServer
+{
+    public class StateChangeEventArgs
+    {
+        public FileServerState State { get; private set; }
+
+        public StateChangeEventArgs(FileServerState state)
+        {
+            State = state;
+        }
+    }
+}

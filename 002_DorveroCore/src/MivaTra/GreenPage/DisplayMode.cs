@@ -1,0 +1,9 @@
+namespace Dorvero.Core.MivaTra.GreenPage
+{
+  public enum DisplayMode
+  {
+    Kalkule,
+    Input
+  }
+
+}

@@ -1,0 +1,9 @@
+namespace Dorvero.Core.MivaTra.Library
+{
+    public enum WindowState
+    {
+        Show,
+        Hide,
+        Close
+    }
+}

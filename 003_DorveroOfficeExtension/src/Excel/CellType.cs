@@ -1,0 +1,8 @@
+namespace Dorvero.Office.Extension.Excel
+{
+    public enum CellType
+    {
+        Row,
+        Column
+    }
+}

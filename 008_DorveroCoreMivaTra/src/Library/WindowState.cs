@@ -1,0 +1,10 @@
+namespace Dorvero.Core.MivaTra.Library {
+    /// <summary>
+    /// Window actions.
+    /// </summary>
+    public enum WindowState {
+        Show,
+        Hide,
+        Close
+    }
+}
