@@ -428,7 +428,7 @@ namespace Dorvero.Outlook.Synkronisering
             DorveroParameter.AktivUnit.Fields.UpdateField(18, 24, Cryption.Decrypt(ConfigLogic.ProfileConfig.DorveroPassword));
             DorveroParameter.AktivUnit.Fields.UpdateField(19, 24, ConfigLogic.ProfileConfig.DorveroUsername);
             mivaTra.KeyAccount = DorveroParameter.KeyAccount;
-            return mivaTra.Submit(DorveroParameter, SumbitType.normal, "TForm2", false, null);
+            return mivaTra.Submit(DorveroParameter, SumbitType.Update, "TForm2", false, null);
         }
     }
 }

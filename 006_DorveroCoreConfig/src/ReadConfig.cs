@@ -89,7 +89,15 @@ namespace Dorvero.Core.Config
             {
                 string[] list = (item.Value + ",,,").Split(',');
 
-                servers.Add(new Servers(i++, list[0], Functions.GetIntValue(list[1], 0), list[2]));
+                servers.Add(new Servers(i++, list[0], Functions.GetIntValue(list[1], 0), list[2], list[3]));
+            }
+        }
+
+        public void GetFilesConfig(FileCollection files)
+        {
+            foreach (var item in Configs.GetItemsByGroup("FILES"))
+            {
+                files.Add(new Files(item.Key, item.Value));
             }
         }
 

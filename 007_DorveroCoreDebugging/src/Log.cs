@@ -3,13 +3,9 @@ using System.IO;
 using System.Threading;
 
 using Dorvero.Core.Constants;
+using Dorvero.Core.Debugging.Library;
 namespace Dorvero.Core.Debugging
 {
-    public enum MessageType
-    {
-        Send,
-        Receive
-    }
 
     /// <summary>
     /// One per process is reached through GetInstance, but the public constructor lets callers

@@ -1,7 +1,5 @@
 using System;
 
-using Dorvero.Core.Config.Configurations;
-using Dorvero.Core.Communication.Events;
 
 namespace Dorvero.Core.MivaTra
 {

@@ -116,7 +116,7 @@ namespace Framework
 					return;
 				}
 
-				logicMivaTra.Parameter = logicMivaTra.Submit(login, library.SumbitType.LOGIN, "TForm2", false, null);
+				logicMivaTra.Parameter = logicMivaTra.Submit(login, library.SumbitType.Update, "TForm2", false, null);
 				// A null result is logged and the connection closed. An error result throws, and
 				// FindEmployee_LoadAsync catches and logs it.
 				if (logicMivaTra.Parameter == null)

@@ -959,7 +959,7 @@ namespace OutlookAddins
                 parameter.AktivUnit.Fields.UpdateField(17, 24, this.ConfigLogic.UserConfig.DorveroCompary);
                 parameter.AktivUnit.Fields.UpdateField(18, 24, Cryption.Decrypt(this.ConfigLogic.ProfileConfig.DorveroPassword));
                 parameter.AktivUnit.Fields.UpdateField(19, 24, this.ConfigLogic.ProfileConfig.DorveroUsername);
-                logicMDIForm.Parameter = logicMDIForm.Submit(parameter, SumbitType.Next);
+                logicMDIForm.Parameter = logicMDIForm.Submit(parameter, SumbitType.Update);
                 // A null result from Submit means the login failed; the connection is closed and
                 // no entry is registered.
                 if (logicMDIForm.Parameter == null)

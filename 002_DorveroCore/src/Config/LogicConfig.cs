@@ -9,7 +9,7 @@
 namespace Dorvero.Core.Config
 {
     using Constants;
-    using Constants.Folder;
+    using static Constants.Folder;
     using Constants.Library;
     using Dorvero.Core.Config.Library;
     using Dorvero.Core.Config.Settings;
@@ -18,6 +18,7 @@ namespace Dorvero.Core.Config
     using System.IO;
     using System.Net;
     using System.Threading.Tasks;
+    using Path = System.IO.Path;
     
     /// <summary>
     /// Gives access to the parsed config lists and to the user, working-folder and profile settings

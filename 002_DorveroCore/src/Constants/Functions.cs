@@ -286,7 +286,7 @@ namespace Dorvero.Core.Constants
             return newValue;
         }
 
-        public static string ConvertDorveroString(string p)
+        public static string ConvertDorveroString(this string p)
         {
             // When Values.LatiCode is 2, the text is returned untouched; otherwise every character
             // goes through CharSwapCode.
@@ -406,7 +406,7 @@ namespace Dorvero.Core.Constants
             return Color.FromArgb(r, g, b);
         }
 
-        public static int GetColorInt(string p, int min = Int32.MinValue, int max = Int32.MaxValue)
+        public static int GetColorInt(this string p, int min = Int32.MinValue, int max = Int32.MaxValue)
         {
             int i = Dorvero.Core.Constants.Functions.GetIntValue(p, 0);
             // A value outside the range gives max, not the nearer limit, so a number below min

@@ -318,10 +318,10 @@ namespace Dorvero.Core.MivaTra
 
         private LogicDorveroParameter Enqueries(LogicDorveroParameter parameter, string senderId)
         {
-            LogicCompose compose = new LogicCompose() { Header = new Header("/enq?=", parameter.PiroMenu.Layout, parameter.SearchKey), Sender = senderId };
+            LogicCompose compose = new LogicCompose() { Header = new Header("/enq?=", parameter.CyranexMenu.Layout, parameter.SearchKey), Sender = senderId };
             compose.SubfixBody.Add(new Trailer("filt", "1"));
-            compose.SubfixBody.Add(new Trailer("ctrl", parameter.PiroMenu.Ctrl));
-            compose.SubfixBody.Add(new Trailer("par", parameter.PiroMenu.Par.ToString()));
+            compose.SubfixBody.Add(new Trailer("ctrl", parameter.CyranexMenu.Ctrl));
+            compose.SubfixBody.Add(new Trailer("par", parameter.CyranexMenu.Par.ToString()));
             return new LogicDorveroParameter(compose, DorveroSocket.Pipe(compose.ByteArray));
         }
 

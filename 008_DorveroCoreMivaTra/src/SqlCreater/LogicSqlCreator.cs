@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Dorvero.Core.Config.Configurations;
-using Dorvero.Core.Config.Keys;
-using Dorvero.Core.Communication.Events;
 
 using Dorvero.Core.MivaTra.DorveroParameter;
 using Dorvero.Core.MivaTra.SqlCreater.Library;

@@ -1,5 +1,4 @@
 using System;
-using Dorvero.Core.MivaTra.DataToolkit;
 using Dorvero.Core.MivaTra.DorveroParameter;
 using Dorvero.Core.MivaTra.DorveroParameter.Library;
 

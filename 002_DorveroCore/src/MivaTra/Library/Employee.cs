@@ -1,6 +1,4 @@
 using Dorvero.Core.Debugging;
-using Dorvero.Core.MivaTra.Constants;
-using Dorvero.Core.Utilities;
 using System;
 
 namespace Dorvero.Core.MivaTra.Library

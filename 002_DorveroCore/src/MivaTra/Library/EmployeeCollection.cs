@@ -1,5 +1,4 @@
 using Dorvero.Core.MivaTra.Calendar;
-using Dorvero.Core.MivaTra.Constants;
 using Dorvero.Core.MivaTra.DorveroParameter;
 using Dorvero.Core.MivaTra.DorveroParameter.Library;
 using System;

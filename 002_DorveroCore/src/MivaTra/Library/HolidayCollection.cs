@@ -1,5 +1,4 @@
 using Dorvero.Core.Debugging;
-using Dorvero.Core.MivaTra.Constants;
 using Dorvero.Core.MivaTra.DorveroParameter;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Dorvero.Core.Communication.Events;
 using Dorvero.Core.Constants;
 
 namespace Dorvero.Core.MivaTra.SqlCreater.Library

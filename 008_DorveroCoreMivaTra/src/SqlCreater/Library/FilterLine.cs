@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Dorvero.Core.Communication.Events;
 
 namespace Dorvero.Core.MivaTra.SqlCreater.Library
 {

@@ -26,7 +26,23 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         /// <param name="value">The value.</param>
         /// <param name="iPage">The page position within the dorvero value string.</param>
         public pAltMenuText(string value, int iPage)
-        { Value = value; Page = iPage; }
+        {
+            Value = value; Page = iPage;
+            ParentPage = iPage;
+            if (value == "null" || string.IsNullOrEmpty(value))
+            {
+                return;
+            }
+            var start = value[0];
+            if (start == '0')
+            {
+                Text = value.Substring(1);
+            }
+            else if(start == '1')
+            {
+                id = Functions.GetIntValue(value.Substring(1), 0);
+            }
+        }
 
         #endregion Constructor
 
@@ -37,6 +53,24 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         /// </summary>
         /// <value>The value.</value>
         public string Value { get; set; }
+
+        public string Text
+        {
+            get;
+            private set;
+        }
+
+        public int ParentPage
+        {
+            get;
+            private set;
+        }
+
+        public int id
+        {
+            get;
+            private set;
+        }
 
         /// <summary>
         /// Gets the Text type as an integer.

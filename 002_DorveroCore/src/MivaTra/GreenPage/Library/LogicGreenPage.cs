@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 
 using Import = Dorvero.Core.Constants.Functions;
-using Dorvero.Core.ModelManager;
 
 namespace Dorvero.Core.MivaTra.GreenPage.Library
 {

@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Builds every part and runs the tests under Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+projects=(
+  002_DorveroCore/Dorvero.Core.csproj
+  tests/Core.Tests/Core.Tests.csproj
+)
+for project in "${projects[@]}"; do
+  dotnet build "$project" -nologo -v quiet
+done
+runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+status=0
+for tests in bin/*.Tests/*.Tests.dll; do
+  xvfb-run -a mono "$runner" "$tests" -noshadow || status=1
+done
+exit $status
