@@ -47,6 +47,24 @@ namespace Core.Tests
             Assert.Equal(new HostServer("127.0.0.1", 7000), config.OutlookConfig.HostServer);
         }
 
+        // The label files are written from the resources on first use and read by Userlabels;
+        // a culture without a file falls back to English.
+        [Fact]
+        public void LabelFilesAreWrittenAndLoaded()
+        {
+            var folder = NewFolder();
+            var ini = Path.Combine(folder, "shared.ini");
+            File.WriteAllLines(ini, new[] { "[OUTLOOK]", "00=" + folder, "01=" + folder });
+            var config = new LogicConfig();
+            config.ReadConfig(ini);
+
+            config.LoadSettings("da-DK");
+            Assert.Equal("Adgangskode", config.UserTextLabels.label4);
+            config.LoadSettings("fr-FR");
+            Assert.Equal("Password", config.UserTextLabels.label4);
+            Assert.True(File.Exists(Path.Combine(folder, "text-en-US.xml")));
+        }
+
         // The password is stored encrypted and read back in clear; an empty one stays empty.
         [Fact]
         public void PasswordRoundTripsThroughCryption()
