@@ -63,7 +63,7 @@ namespace Core.Tests
             }
         }
 
-        private static string Read(NetworkStream stream, int count)
+        internal static string Read(NetworkStream stream, int count)
         {
             var buffer = new byte[count];
             for (int read = 0; read < count;)

@@ -361,6 +361,8 @@ namespace Dorvero.Core.Session
 
             _host = host;
             this.Parameter = parameter;
+            // The server's /vers names its file server's port (FSR File Loader), where FileServerLogic connects.
+            host.FileServerPort = parameter.Version.FsrFileLoader;
             _keyAccount = keyAccount;
 
             MivaTra.DorveroSocket.CookieColliection.Add(new DorveroCookie(this.GuidString, parameter.DorveroCookie));

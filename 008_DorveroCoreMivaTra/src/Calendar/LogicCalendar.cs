@@ -490,7 +490,7 @@ namespace Dorvero.Core.MivaTra.Calendar {
 
                 CalendarTimer.Interval = 10000;
                 for (int i = 0; i < Employees.Selected.Count; ++i) {
-                    await Task.Run(() => GetCalendarItem(Employees[i].Initials));
+                    await Task.Run(() => GetCalendarItem(Employees.Selected[i].Initials));
                 }
              
                 // Any item not touched during this pass is older than UpdateTime and is treated as

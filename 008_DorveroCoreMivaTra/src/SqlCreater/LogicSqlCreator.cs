@@ -400,9 +400,8 @@ namespace Dorvero.Core.MivaTra.SqlCreater
                 {
                     // Remove quotes
                     value = value.Substring(1);
-                    // Drops the closing quote and the character before it only when that character
-                    // is a quote, so "abc" becomes abc.
-                    if (value[value.Length - 2] == '"' || value[value.Length - 2] == '\'') value = value.Substring(0, value.Length - 2);
+                    // Drops the closing quote, so "abc" becomes abc.
+                    if (value[value.Length - 1] == '"' || value[value.Length - 1] == '\'') value = value.Substring(0, value.Length - 1);
                 }
 
                 // Pattern operators and values already starting with '?' are stored with a leading
