@@ -6,6 +6,9 @@ export MONO_IOMAP=all
 projects=(
   002_DorveroCore/Dorvero.Core.csproj
   tests/Core.Tests/Core.Tests.csproj
+  stubs/OfficeInterop/OfficeInterop.csproj
+  003_DorveroOfficeExtension/Dorvero.Office.Extension.csproj
+  tests/Office.Tests/Office.Tests.csproj
 )
 for project in "${projects[@]}"; do
   dotnet build "$project" -nologo -v quiet

@@ -37,7 +37,7 @@ namespace Dorvero.Office.Extension.Excel
                     {
                         inString = true;
                     }
-                    if (Contents[offsetEnd] == '\"' && inString.Equals(true))
+                    else if (Contents[offsetEnd] == '\"' && inString.Equals(true))
                     {
                         inString = false;
                     }

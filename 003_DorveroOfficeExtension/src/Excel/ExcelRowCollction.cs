@@ -1,7 +1,5 @@
 namespace Dorvero.Office.Extension.Excel
 {
-    using Dorvero.IO;
-    using Dorvero.Office.Excel;
     using System;
     using System.Collections.Generic;
     using System.Linq;

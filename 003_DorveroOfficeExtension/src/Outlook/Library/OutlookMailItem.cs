@@ -477,7 +477,7 @@ namespace Dorvero.Office.Extension.Outlook.Library
         /// <param name="attachmentItem"></param>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        public bool SaveAttachmentAsync(Attachment attachmentItem, string fileName)
+        public bool SaveAttachmentAsync(Microsoft.Office.Interop.Outlook.Attachment attachmentItem, string fileName)
         {
             try
             {

@@ -6,7 +6,7 @@ namespace Microsoft.Office.Interop.Excel
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), DefaultMember("_Default"), Guid("00020846-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), DefaultMember("_Default"), Guid("00020846-0000-0000-C000-000000000046")]
     public interface Range : IEnumerable
     {
         [DispId(0xc1)]
@@ -15,7 +15,7 @@ namespace Microsoft.Office.Interop.Excel
         object Value2 { [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x56c)] [return: MarshalAs(UnmanagedType.Struct)] get; [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x56c)] [param: In, MarshalAs(UnmanagedType.Struct)] set; }
     }
 
-    [ComImport, Guid("000208DB-0000-0000-C000-000000000046"), DefaultMember("_Default"), TypeIdentifier]
+    [ComImport, Guid("000208DB-0000-0000-C000-000000000046"), DefaultMember("_Default")]
     public interface Workbooks : IEnumerable
     {
         [DispId(0xb5), MethodImpl(MethodImplOptions.InternalCall), LCIDConversion(1)]
@@ -23,7 +23,7 @@ namespace Microsoft.Office.Interop.Excel
         Workbook Add([In, Optional, MarshalAs(UnmanagedType.Struct)] object Template);
     }
 
-    [ComImport, DefaultMember("_Default"), Guid("000208D5-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, DefaultMember("_Default"), Guid("000208D5-0000-0000-C000-000000000046")]
     public interface _Application
     {
         [DispId(0x23c)]

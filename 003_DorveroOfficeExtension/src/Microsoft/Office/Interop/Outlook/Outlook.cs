@@ -9,7 +9,6 @@ namespace Microsoft.Office.Interop.Outlook
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.OlAttachmentType")]
     public enum OlAttachmentType
     {
         olByValue = 1,
@@ -18,7 +17,6 @@ namespace Microsoft.Office.Interop.Outlook
         olOLE = 6
     }
 
-    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.OlCategoryColor")]
     public enum OlCategoryColor
     {
         olCategoryColorNone = 0,
@@ -49,7 +47,7 @@ namespace Microsoft.Office.Interop.Outlook
         olCategoryColorYellow = 4
     }
 
-    [ComImport, Guid("0006304B-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, Guid("0006304B-0000-0000-C000-000000000046")]
     public interface AddressEntry
     {
         [DispId(0x3003)]
@@ -65,7 +63,7 @@ namespace Microsoft.Office.Interop.Outlook
         PropertyAccessor PropertyAccessor { [MethodImpl(MethodImplOptions.InternalCall), DispId(0xfafd)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
-    [ComImport, Guid("00063007-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, Guid("00063007-0000-0000-C000-000000000046")]
     public interface Attachment
     {
         [DispId(0x3704)]
@@ -78,7 +76,7 @@ namespace Microsoft.Office.Interop.Outlook
         int Size { [MethodImpl(MethodImplOptions.InternalCall), DispId(0xfbe9)] get; }
     }
 
-    [ComImport, Guid("0006303C-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, Guid("0006303C-0000-0000-C000-000000000046")]
     public interface Attachments : IEnumerable
     {
         [DispId(0x50)]
@@ -90,14 +88,14 @@ namespace Microsoft.Office.Interop.Outlook
         Attachment Add([In, MarshalAs(UnmanagedType.Struct)] object Source, [In, Optional, MarshalAs(UnmanagedType.Struct)] object Type, [In, Optional, MarshalAs(UnmanagedType.Struct)] object Position, [In, Optional, MarshalAs(UnmanagedType.Struct)] object DisplayName);
     }
 
-    [ComImport, DefaultMember("Value"), Guid("000630A7-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, DefaultMember("Value"), Guid("000630A7-0000-0000-C000-000000000046")]
     public interface ItemProperty
     {
         [DispId(0)]
-        object Value { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.Struct)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [param: In, MarshalAs(UnmanagedType.Struct)] set; }
+        dynamic Value { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.Struct)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [param: In, MarshalAs(UnmanagedType.Struct)] set; }
     }
 
-    [ComImport, Guid("000630A8-0000-0000-C000-000000000046"), TypeIdentifier]
+    [ComImport, Guid("000630A8-0000-0000-C000-000000000046")]
     public interface ItemProperties : IEnumerable
     {
         [DispId(0)]

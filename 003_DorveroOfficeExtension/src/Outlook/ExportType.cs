@@ -1,0 +1,13 @@
+namespace Dorvero.Office.Extension.Outlook
+{
+    /// <summary>
+    /// Version numbers written to the filed item's .meo (the values 010 writes as literals).
+    /// </summary>
+    public enum ExportType
+    {
+        ExportWaitForImport = 2,
+        ExportSentMail = 6,
+        ExportIncomingMail = 7,
+        ExportNone = 8
+    }
+}
