@@ -9,6 +9,7 @@ projects=(
   stubs/OfficeInterop/OfficeInterop.csproj
   003_DorveroOfficeExtension/Dorvero.Office.Extension.csproj
   tests/Office.Tests/Office.Tests.csproj
+  stubs/AppServer/AppServer.csproj
 )
 for project in "${projects[@]}"; do
   dotnet build "$project" -nologo -v quiet

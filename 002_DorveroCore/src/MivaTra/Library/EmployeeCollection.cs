@@ -215,7 +215,8 @@ namespace Dorvero.Core.MivaTra.Library
         {
             await Task.Run(() =>
             {
-                Add(initials);
+                // One employee at a time: the lookups share this list and the capacity table.
+                lock (this) Add(initials);
             });
         }
 
