@@ -10,6 +10,7 @@ projects=(
   003_DorveroOfficeExtension/Dorvero.Office.Extension.csproj
   tests/Office.Tests/Office.Tests.csproj
   stubs/AppServer/AppServer.csproj
+  tests/Server.Tests/Server.Tests.csproj
 )
 for project in "${projects[@]}"; do
   dotnet build "$project" -nologo -v quiet

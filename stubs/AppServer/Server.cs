@@ -96,7 +96,8 @@ namespace AppServer
             public string Address = string.Empty;
         }
 
-        public void Listen(int port, Action<TcpClient> serve)
+        // Returns the port listened on (a free one when given 0).
+        public int Listen(int port, Action<TcpClient> serve)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
@@ -108,6 +109,7 @@ namespace AppServer
                     new Thread(() => serve(client)) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
         #region Application server
