@@ -11,6 +11,8 @@ projects=(
   tests/Office.Tests/Office.Tests.csproj
   stubs/AppServer/AppServer.csproj
   tests/Server.Tests/Server.Tests.csproj
+  004_DorveroOutlookSynkronisering/Dorvero.Outlook.Synkronisering.csproj
+  tests/Sync.Tests/Sync.Tests.csproj
 )
 for project in "${projects[@]}"; do
   dotnet build "$project" -nologo -v quiet

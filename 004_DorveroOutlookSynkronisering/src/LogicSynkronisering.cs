@@ -49,6 +49,18 @@ namespace Dorvero.Outlook.Synkronisering
 
         public async Task Synkronisering()
         {
+            try
+            {
+                await Synkroniser();
+            }
+            finally
+            {
+                ConfigLogic.ThreadRuning = false;
+            }
+        }
+
+        private async Task Synkroniser()
+        {
             Log.Message("Synkronisering Started");
             SocketLogic.ChangeServer(ConfigLogic.OutlookConfig.HostServer, false);
             SessionLogic.Prioritys.SetAktivByGuid("244d8f85-bf6b-48cd-9491-a056fc98dcd0");
@@ -317,7 +329,7 @@ namespace Dorvero.Outlook.Synkronisering
                 Log.Message("#Outlook Item Not Vaild: " + item.Subject + ": " + item.Start.ToShortDateString()+":"+ item.Start.ToShortTimeString());
                 return;
             }
-            mivaTra.DorveroItems.Add(new DorveroItem(mivaTra.Parameter.KeyAccount, mivaTra, SessionLogic.Prioritys.Aktiv.DocumentTypes.GetCategorieCodeByName(item.CategorieName), item.CategorieName, item.DorveroImportance, item.Start, item.End, item.Subject, item.Body, item.EntryID, item.Reference));
+            mivaTra.DorveroItems.Add(new DorveroItem(mivaTra.KeyAccount, mivaTra, SessionLogic.Prioritys.Aktiv.DocumentTypes.GetCategorieCodeByName(item.CategorieName), item.CategorieName, item.DorveroImportance, item.Start, item.End, item.Subject, item.Body, item.EntryID, item.Reference));
             DorveroItem newItem = mivaTra.DorveroItems.Last();
             Log.Message("#Dorvero Created: " + newItem.Subject);
             newItem.Create();

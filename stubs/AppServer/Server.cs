@@ -414,6 +414,8 @@ namespace AppServer
                 }
             }
             Stamp(document);
+            // A changed document no longer matches the Outlook version its key names; the sync puts a new key after its own saves.
+            document.Set("updatekey", string.Empty);
             string action = values["action"].Trim();
             string message = "/mess=0,0,0,Document " + document.Id + " saved";
             if (action == "3" || (action == "2" && document.Get("status") != "new"))

@@ -34,9 +34,9 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public string EntryID { get; private set; }
-        public string Subject { get; set; }
-        public string Body { get; set; }
-        public string Location { get; set; }
+        public string Subject { get; set; } = string.Empty;
+        public string Body { get; set; } = string.Empty;
+        public string Location { get; set; } = string.Empty;
         public string Categories { get; set; }
 
         /// <summary>An all-day appointment runs from midnight to midnight.</summary>
