@@ -1,8 +1,12 @@
+using System.Linq;
 using System.Text;
 using Dorvero.Core.Communication;
 using Dorvero.Core.Constants.Library;
 using Dorvero.Core.Config;
 using Dorvero.Core.MivaTra;
+using Dorvero.Core.MivaTra.Compose;
+using Dorvero.Core.MivaTra.Compose.Library;
+using Dorvero.Core.MivaTra.DorveroParameter;
 using Dorvero.Core.MivaTra.Library;
 using Xunit;
 
@@ -67,6 +71,26 @@ namespace Core.Tests
                 Assert.Equal("Contoso", reply.Company.Name);
                 socket.Close();
             }
+        }
+
+        // J14: list rows of a type-17 reply (the first one its description), buttons, and a
+        // rollback message whose text keeps its commas.
+        [Fact]
+        public void ListRowsButtonsAndRollbackMessageAreParsed()
+        {
+            var compose = new LogicCompose { Header = new Header("/help=", "11,", 1, ",0,0") };
+            var reply = new LogicDorveroParameter(compose, Cp1252.GetBytes(
+                "000000\0/lati=2\0/form=17,1,24,80,0,1\0()Languages\0()407\tDansk\tda\0()409\tEnglish\0" +
+                "/butt=OK\u0004Save it\u0004ENTER\u00041\0/mess=0,0,1,Not,found\0/cook=L2"));
+
+            Assert.Equal("Languages", reply.ListItems.Description);
+            Assert.Equal(new[] { "407", "409" }, reply.ListItems.Select(x => x.Key));
+            Assert.Equal("da", reply.ListItems[0].InfoValue);
+            Assert.Equal(string.Empty, reply.ListItems[1].InfoValue);
+            Assert.Equal("ENTER", reply.AktivUnit.Buttons.Single().Action);
+            Assert.True(reply.AktivUnit.Message.StopError);
+            Assert.Equal("Not,found", reply.AktivUnit.Message.Message);
+            Assert.Equal("/cook=L2", Cp1252.GetString(reply.DorveroCookie));
         }
     }
 }
