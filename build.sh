@@ -13,6 +13,9 @@ projects=(
   tests/Server.Tests/Server.Tests.csproj
   004_DorveroOutlookSynkronisering/Dorvero.Outlook.Synkronisering.csproj
   tests/Sync.Tests/Sync.Tests.csproj
+  001_Framework/OutlookAddins.csproj
+  stubs/OutlookHost/OutlookHost.csproj
+  tests/AddIn.Tests/AddIn.Tests.csproj
 )
 for project in "${projects[@]}"; do
   dotnet build "$project" -nologo -v quiet

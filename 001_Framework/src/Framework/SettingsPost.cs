@@ -15,10 +15,10 @@ using System.Windows.Forms;
 using Dorvero.Core.Config;
 using Dorvero.Core.Config.Settings;
 using Dorvero.Core.Constants;
-using Dorvero.Core.Constants.Folder;
-using Dorvero.Core.Constants.Io;
+using static Dorvero.Core.Constants.Folder;
 using Dorvero.Core.Constants.Library;
 using Dorvero.Core.Debugging;
+using Color = System.Drawing.Color;
 
 namespace Framework
 {

@@ -34,7 +34,7 @@ using Dorvero.Office.Extension.Outlook.Library;
 using Dorvero.Outlook.Synkronisering;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
-using OutlookAddins.Framework;
+using Framework;
 using OutlookAddins.Properties;
 using Exception = System.Exception;
 using Folder = Dorvero.Core.Constants.Folder;
@@ -157,6 +157,30 @@ namespace OutlookAddins
         }
 
         #region _Ribbon
+        /// <summary>
+        /// The ribbon XML's onLoad callback: keeps the ribbon handle that Invalidate is called on.
+        /// With the first ribbon loaded it also subscribes the send hook and, for each appointment
+        /// opened in a window, the write hook.
+        /// </summary>
+        public void Ribbon_Load(IRibbonUI ribbonUI)
+        {
+            if (this.ribbon == null)
+            {
+                Globals.MEManagementEnterpriseAddIn.Application.ItemSend += Application_ItemSend;
+                Globals.MEManagementEnterpriseAddIn.Application.Inspectors.NewInspector += Inspectors_NewInspector;
+            }
+            this.ribbon = ribbonUI;
+        }
+
+        private void Inspectors_NewInspector(Inspector inspector)
+        {
+            AppointmentItem ai = inspector.CurrentItem as AppointmentItem;
+            if (ai != null)
+            {
+                ai.Write += Aitem_Write;
+            }
+        }
+
         /// <summary>
         /// Enables the start timer at most once per ribbon instance. InitOnStartFunction must have
         /// created the timer first, which StartScript does just before calling this.
