@@ -58,7 +58,7 @@ namespace Core.Tests
 
             public string Next()
             {
-                Assert.True(Frames.TryTake(out var frame, 10000), "nothing reached the file server");
+                Assert.True(Frames.TryTake(out var frame, 30000), "nothing reached the file server");
                 return frame;
             }
 

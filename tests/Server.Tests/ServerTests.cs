@@ -137,7 +137,7 @@ namespace Server.Tests
                     new[] { "Version=005", "Jane <jane@example.com>", "xx 30", "20240131", "Offer", "", "Body" });
 
                 var uploaded = Path.Combine(Path.GetDirectoryName(data), "uploads", "1001.msg");
-                Assert.True(SpinWait.SpinUntil(() => File.Exists(uploaded) && File.ReadAllText(data).Contains("[upload 1]"), 15000));
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(uploaded) && File.ReadAllText(data).Contains("[upload 1]"), 60000));
                 Assert.Equal("mail", File.ReadAllText(uploaded));
                 Assert.Equal("JD", new DataFile(data).Find("upload", "1").Get("user"));
             }

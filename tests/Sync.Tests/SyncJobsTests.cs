@@ -82,7 +82,7 @@ public class SyncJobsTests
     public async Task J8_CalendarSynchronisesBothWaysWithTheServer()
     {
         DataFile dataFile = Server("[documenttype 1]\ncode = MEET\ndescription = Meeting\nflag = 2\ncolour = 3\n\n[documenttype 2]\ncode = NOTE\ndescription = Note\nflag = 1\ncolour = 7\n\n" +
-            "[document 1001]\nowner = JD\nresponsible = JD\nstart = " + Day(3, " 09:00") + "\nend = " + Day(3, " 10:00") + "\ntype = MEET\nsubject = Kick-off\nstatus = 0\n", "secret");
+            "[document 1001]\nowner = JD\nresponsible = JD\nstart = " + Day(3, " 09:00") + "\nend = " + Day(3, " 10:00") + "\ntype = MEET\nsubject = Kick-off\nstatus = 0\nmodified = " + Day(-1, " 12:00:00") + "\n", "secret");
         string data = dataFile.Path;
         Appointment("A01", "Review", 2);
         LogicOutlookExtension logic = Store(29);
