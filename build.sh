@@ -22,7 +22,12 @@ for project in "${projects[@]}"; do
 done
 runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 status=0
+log=$(mktemp)
 for tests in bin/*.Tests/*.Tests.dll; do
-  xvfb-run -a mono "$runner" "$tests" -noshadow || status=1
+  xvfb-run -a mono "$runner" "$tests" -noshadow | tee -a "$log" || status=1
 done
+# One closing line for all the test assemblies: "N passed, N failed".
+awk '/Total: [0-9]+, Errors:/ { gsub(",", ""); total += $3; failed += $5 + $7; skipped += $9 }
+     END { printf "%d passed, %d failed, %d skipped\n", total - failed - skipped, failed, skipped }' "$log"
+rm -f "$log"
 exit $status
