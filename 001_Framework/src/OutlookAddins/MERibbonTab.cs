@@ -984,9 +984,9 @@ namespace OutlookAddins
                 parameter.AktivUnit.Fields.UpdateField(18, 24, Cryption.Decrypt(this.ConfigLogic.ProfileConfig.DorveroPassword));
                 parameter.AktivUnit.Fields.UpdateField(19, 24, this.ConfigLogic.ProfileConfig.DorveroUsername);
                 logicMDIForm.Parameter = logicMDIForm.Submit(parameter, SumbitType.Update);
-                // A null result from Submit means the login failed; the connection is closed and
-                // no entry is registered.
-                if (logicMDIForm.Parameter == null)
+                // A null result or an error reply (the login form again) means the login failed;
+                // the connection is closed and no entry is registered.
+                if (logicMDIForm.Parameter == null || logicMDIForm.Parameter.HasError)
                 {
                     this.Log.Message("GetAttachmentsTypes Fail DorveroLogin");
                     this.DorveroSocket.Close();
