@@ -72,6 +72,16 @@ namespace AppServer
             new[] { "0", "31", "15", "1", "action", "" }
         };
 
+        // Form 809: the place of each field the client fills (AddOrUpdateMeoItem, UpdateStatus), its type and
+        // length, and the key it is kept under; the places between hold labels.
+        private static readonly Dictionary<int, string[]> MailLayout = new Dictionary<int, string[]>
+        {
+            [0] = new[] { "2", "24", "id" }, [2] = new[] { "0", "1", "status" }, [7] = new[] { "0", "24", "responsible" },
+            [10] = new[] { "0", "2", "type" }, [12] = new[] { "0", "2", "category" }, [14] = new[] { "0", "64", "email" },
+            [18] = new[] { "0", "64", "subject" }, [20] = new[] { "0", "1600", "body" }, [22] = new[] { "0", "24", "reference" },
+            [24] = new[] { "0", "2", "sent" }, [26] = new[] { "0", "1", "format" }
+        };
+
         private readonly DataFile data;
         private readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
         private readonly List<Connection> connections = new List<Connection>();
@@ -193,6 +203,10 @@ namespace AppServer
             {
                 SaveDocument(fields, reply);
             }
+            else if (action == "/form=" && rest.StartsWith("0809"))
+            {
+                SaveMail(connection, fields, reply);
+            }
             else if (action == "/get =" || action == "/put =")
             {
                 GetOrPut(connection, rest, fields, action == "/put =", reply);
@@ -275,13 +289,19 @@ namespace AppServer
                     break;
                 case 748:
                 case 277:
-                    if (document == null)
+                case 809:
+                    if (document == null && (form != 809 || key.Length > 0))
                     {
                         reply.Add("/mess=0,0,1,Document " + key + " not found");
                     }
                     else if (form == 748)
                     {
                         DocumentForm(document, reply, null, null);
+                        reply.Add("/mess=0,0,0,");
+                    }
+                    else if (form == 809)
+                    {
+                        MailForm(document, reply);
                         reply.Add("/mess=0,0,0,");
                     }
                     else
@@ -291,21 +311,7 @@ namespace AppServer
                     }
                     break;
                 case 289:
-                    int number = data.All("document").Select(x => int.TryParse(x.Id, out int n) ? n : 0).DefaultIfEmpty(1000).Max() + 1;
-                    document = data.Add("document", number.ToString());
-                    string initials = connection.Session.User.Get("initials");
-                    foreach (string[] field in DocumentLayout.Where(x => x[4].IndexOf('.') < 0 && x[4] != "id" && x[4] != "action"))
-                    {
-                        document.Set(field[4], string.Empty);
-                    }
-                    document.Set("owner", initials);
-                    document.Set("responsible", initials);
-                    document.Set("start", string.Empty);
-                    document.Set("end", string.Empty);
-                    document.Set("reference", key);
-                    document.Set("status", "new");
-                    document.Set("updatekey", string.Empty);
-                    Stamp(document);
+                    document = NewDocument(connection, key);
                     data.Save();
                     reply.Add("/form=3,289,24,80,0,1");
                     reply.Add(Field("0", "2", "15", "24", document.Id, ",,,,,,F[4]"));
@@ -315,6 +321,26 @@ namespace AppServer
                     reply.Add("/mess=0,0,1,Form " + form + " is not available");
                     break;
             }
+        }
+
+        private Record NewDocument(Connection connection, string reference)
+        {
+            int number = data.All("document").Select(x => int.TryParse(x.Id, out int n) ? n : 0).DefaultIfEmpty(1000).Max() + 1;
+            Record document = data.Add("document", number.ToString());
+            string initials = connection.Session.User.Get("initials");
+            foreach (string[] field in DocumentLayout.Where(x => x[4].IndexOf('.') < 0 && x[4] != "id" && x[4] != "action"))
+            {
+                document.Set(field[4], string.Empty);
+            }
+            document.Set("owner", initials);
+            document.Set("responsible", initials);
+            document.Set("start", string.Empty);
+            document.Set("end", string.Empty);
+            document.Set("reference", reference);
+            document.Set("status", "new");
+            document.Set("updatekey", string.Empty);
+            Stamp(document);
+            return document;
         }
 
         private void LoginForm(List<string> reply, string company, string user, string error)
@@ -378,6 +404,47 @@ namespace AppServer
                 }
                 reply.Add(Field(field[0], field[1], field[2], field[3], value.Replace("\n", "\r\n"), tags));
             }
+        }
+
+        // Form 809 (a filed mail), blank or holding the document; field i is on line i + 2.
+        private void MailForm(Record document, List<string> reply)
+        {
+            reply.Add("/form=3,809,32,80,0,2");
+            for (int i = 0; i <= MailLayout.Keys.Max(); i++)
+            {
+                string line = (i + 2).ToString();
+                if (!MailLayout.TryGetValue(i, out string[] field))
+                {
+                    reply.Add(Field("1", line, "1", "12", string.Empty, ""));
+                    continue;
+                }
+                string value = document == null ? string.Empty : field[2] == "id" ? document.Id : document.Get(field[2]);
+                reply.Add(Field(field[0], line, "15", field[1], value.Replace("\n", "\r\n"), field[2] == "id" ? ",,,,,,F[4]" : ""));
+            }
+        }
+
+        // The submitted form 809: a new document, or the one its number names, takes the fields' values.
+        private void SaveMail(Connection connection, List<string[]> fields, List<string> reply)
+        {
+            string id = (Value(fields, "2", "15") ?? string.Empty).Trim();
+            Record document = id.Length == 0 ? NewDocument(connection, string.Empty) : data.Find("document", id);
+            if (document == null)
+            {
+                reply.Add("/mess=0,0,1,Document " + id + " not found");
+                return;
+            }
+            foreach (KeyValuePair<int, string[]> field in MailLayout.Where(x => x.Value[2] != "id"))
+            {
+                string value = Value(fields, (field.Key + 2).ToString(), "15");
+                if (value != null)
+                {
+                    document.Set(field.Value[2], value.Replace("\r\n", "\n"));
+                }
+            }
+            Stamp(document);
+            data.Save();
+            MailForm(document, reply);
+            reply.Add("/mess=0,0,0,Document " + document.Id + (id.Length == 0 ? " created" : " saved"));
         }
 
         private void SaveDocument(List<string[]> fields, List<string> reply)

@@ -91,7 +91,7 @@ namespace Core.Tests
                     var fileServer = Connect(listener);
                     var log = new List<string>();
                     var messages = new List<string>();
-                    var done = new List<MeoItem>();
+                    var done = new BlockingCollection<MeoItem>();
                     fileServer.LogAdded += (s, e) => log.Add(e.Item.Message);
                     fileServer.MessageAdded += (s, e) => messages.Add(e.Item.Message);
                     fileServer.UpLoadDone += (s, e) => done.Add(e.Item);
@@ -107,8 +107,8 @@ namespace Core.Tests
 
                     Assert.Equal("\0/dir=docs\0/doc=D1001.msg\0/file=D1001.msg\0/size=4\0", listener.Next());
                     Assert.Equal("mail", listener.Next());
-                    Assert.True(SpinWait.SpinUntil(() => done.Count == 1, 5000));
-                    Assert.Equal("Offer", done[0].Subject);
+                    Assert.True(done.TryTake(out var item, 5000));
+                    Assert.Equal("Offer", item.Subject);
                     Assert.Contains("Searching: Offer", log);
                     Assert.EndsWith("File Send D1001.msg (4)", messages[0]);
                     Assert.Empty(Folder.MeraindPath.GetFiles());

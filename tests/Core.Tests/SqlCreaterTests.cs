@@ -81,6 +81,11 @@ namespace Core.Tests
                 var range = creater.ConditionFilters[1].FilterLines[0];
                 Assert.Equal(new object[] { 1, true, "10", "20" }, new object[] { creater.ConditionFilters[1].TabelId, range.Interval, range.FromValue, range.ToValue });
                 Assert.Equal(query, creater.BuildSql());
+
+                // A range left with one bound does not reach into the next statement.
+                creater.BreakDownSql("B.AMOUNT <= 4");
+                creater.BreakDownSql(query);
+                Assert.Equal(query, creater.BuildSql());
                 CommunicationLogic.GetInstance().Close();
             }
         }

@@ -112,23 +112,24 @@ namespace Server.Tests
             CommunicationLogic.GetInstance().Close();
         }
 
-        // J19: the session's file server connects to the port the login's /vers named, and a filed
-        // .meo item's mail goes up under its document number into uploads/ beside the data file.
+        // J19: the session's file server connects to the port the login's /vers named; a filed .meo
+        // item becomes a form 809 document, and its mail goes up under that document's number into
+        // uploads/ beside the data file.
         [Fact]
         public void FiledMeoItemIsUploadedToTheServersFileServer()
         {
             var baseFolder = Folder.BaseFolder;
             Folder.BaseFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             var fileServer = LogicSession.GetInstance().FileServer;
+            Priority priority = null;
             EventHandler<MeoItemEventArgs> onLoaded = (s, e) =>
             {
-                e.Item.EntryId = "1001";
-                e.Item.PreparedUpload();
+                priority.AddOrUpdateMeoItem(e.Item);
                 e.Item.Input.Delete();
             };
             try
             {
-                var priority = CreatePriority();
+                priority = CreatePriority();
                 Assert.Equal(filePort, priority.Host.FileServerPort);
                 fileServer.ChangeServer(priority.Language, priority.Host, priority.KeyAccount.UserId);
                 fileServer.MeoItemLoaded += onLoaded;
@@ -136,10 +137,14 @@ namespace Server.Tests
                 File.WriteAllLines(Path.Combine(Folder.MeraudPath.FullName, "merat0001.meo"),
                     new[] { "Version=005", "Jane <jane@example.com>", "xx 30", "20240131", "Offer", "", "Body" });
 
-                var uploaded = Path.Combine(Path.GetDirectoryName(data), "uploads", "1001.msg");
+                var uploaded = Path.Combine(Path.GetDirectoryName(data), "uploads", "1005.msg");
                 Assert.True(SpinWait.SpinUntil(() => File.Exists(uploaded) && File.ReadAllText(data).Contains("[upload 1]"), 60000));
                 Assert.Equal("mail", File.ReadAllText(uploaded));
-                Assert.Equal("JD", new DataFile(data).Find("upload", "1").Get("user"));
+                var stored = new DataFile(data);
+                Assert.Equal("JD", stored.Find("upload", "1").Get("user"));
+                var document = stored.Find("document", "1005");
+                Assert.Equal(new[] { "1", "JD", "30", "jane@example.com", "Offer", "Body\n", "2" },
+                    new[] { "status", "responsible", "type", "email", "subject", "body", "format" }.Select(document.Get));
             }
             finally
             {

@@ -432,8 +432,8 @@ namespace Dorvero.Core.MivaTra.SqlCreater
 
                 filter.FilterLines.Add(filterLine);
 
-                // doubleRun stays set across calls so the next matching condition completes this
-                // range.
+                // doubleRun stays set so the statement's next matching condition completes this
+                // range; a new statement starts without it.
                 if (isDouble && filter.Type == 1)
                     this.doubleRun = 1;
             }
@@ -463,6 +463,7 @@ namespace Dorvero.Core.MivaTra.SqlCreater
             // Splitting always starts from an empty filter list, even when the text is empty.
             sqlString = sqlString.TrimEnd();
             this.ConditionFilters.Clear();
+            this.doubleRun = 0;
 
             if(String.IsNullOrEmpty(sqlString))
                 return;
