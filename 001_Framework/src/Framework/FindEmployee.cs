@@ -76,6 +76,7 @@ namespace Framework
 			this.table.Columns.Add("ID", typeof(int));
 			this.table.Columns.Add("Display", typeof(string));
 			EmployeeListLoaded += FindEmployee_EmployeeListLoaded;
+			this.FormClosed += (s, ev) => { var employees = SessionLogic.Prioritys.Aktiv?.Employees; if (employees != null) employees.EmployeeLoaded -= Employees_EmployeeLoaded; };
 		}
 
 		public async Task RequestEmployeeList()
@@ -170,6 +171,7 @@ namespace Framework
 			debugLog.Message("PopulateDropDownList Initials: " + SessionLogic.Prioritys.Aktiv.Parameter.KeyAccount.UserId);
 
 			string EmployeeComboBoxSelected = String.Empty;
+			this.table.Rows.Clear();
 			for (int i = 0; i < SessionLogic.Prioritys.Aktiv.Employees.Count; i++)
             {
 				library.Employee employee = SessionLogic.Prioritys.Aktiv.Employees[i];
