@@ -173,13 +173,13 @@ namespace Framework
         }
 
         /// <summary>
-        /// With update true, this copies host, port and company from servers[0], which must hold at
-        /// least one entry. It then calls UpdateSettings explicitly, because textBox_servernavn has
+        /// With update true and at least one server entry, this copies host, port and company from
+        /// servers[0]. It then calls UpdateSettings explicitly, because textBox_servernavn has
         /// no change handler and the host name would otherwise not be saved.
         /// </summary>
         private void SetServerHostOnIniUpdate(bool update)
         {
-            if (!update) return;
+            if (!update || ConfigLogic.servers.Count == 0) return;
 
             textBox_servernavn.Text = ConfigLogic.servers[0].Hostname;
             textBox_serverport.Text = ConfigLogic.servers[0].Port.ToString();
@@ -285,8 +285,9 @@ namespace Framework
                 ConfigLogic.ProfileConfig.SyncAtStartUp = checkBox_SyncVedStart.Checked;
                 // GetIntValue is called with 0 as the default. When the result is zero or less and
                 // Outlook holds more than three entries, Outlook[3].Value is used instead. For
-                // example, text "0" with that entry at "15" saves 15. The box is then rewritten
-                // with the stored value, so the user sees the number actually saved.
+                // example, text "0" with that entry at "15" saves 15. Unless the user is editing
+                // it, the box is then rewritten with the stored value, so the user sees the number
+                // actually saved.
                 var syncInterval = Functions.GetIntValue(textBox_interval.Text, 0);
 
                 if (ConfigLogic.Outlook.Count > 3 && syncInterval <= 0)
@@ -294,12 +295,14 @@ namespace Framework
                     syncInterval = Functions.GetIntValue(ConfigLogic.Outlook[3].Value, 0);
                 }
                 ConfigLogic.ProfileConfig.SyncInterval = syncInterval;
-                textBox_interval.Text = ConfigLogic.ProfileConfig.SyncInterval.ToString();
+                if (!textBox_interval.Focused)
+                    textBox_interval.Text = ConfigLogic.ProfileConfig.SyncInterval.ToString();
 
                 // Same parse-and-rewrite as the interval, but with no fallback, so text "abc" is
                 // saved and shown as whatever GetIntValue returns for its default of 0.
                 ConfigLogic.UserConfig.SyncTidDif = Functions.GetIntValue(textBox_tiddif.Text, 0);
-                textBox_tiddif.Text = ConfigLogic.UserConfig.SyncTidDif.ToString();
+                if (!textBox_tiddif.Focused)
+                    textBox_tiddif.Text = ConfigLogic.UserConfig.SyncTidDif.ToString();
 
                 ConfigLogic.UserConfig.Save(ConfigLogic.UserSettingsFile);
                 ConfigLogic.ProfileConfig.Save(ConfigLogic.ProfileConfigFile);
@@ -382,17 +385,16 @@ namespace Framework
         }
 
         /// <summary>
-        /// If the INI box holds a path to an existing file, the dialog opens there; otherwise it
-        /// opens in DocumentFolder. An empty box keeps the first assignment.
+        /// If the INI box holds a path to an existing file, the dialog opens in its folder; otherwise it
+        /// opens in DocumentFolder. An empty box keeps the designer's start folder.
         /// </summary>
         private void button_savePath_Click_1(object sender, System.EventArgs e)
         {
-            openFileDialog.InitialDirectory = Environment.SpecialFolder.MyComputer.ToString();
             if (textBox_IniPath.Text.Length > 0)
             {
                 if (File.Exists(textBox_IniPath.Text))
                 {
-                    openFileDialog.InitialDirectory = textBox_IniPath.Text;
+                    openFileDialog.InitialDirectory = Path.GetDirectoryName(textBox_IniPath.Text);
                 }
                 else
                 {
@@ -454,6 +456,7 @@ namespace Framework
             textBox_Compary.TextChanged -= new System.EventHandler(checkBox_OnChanged);
             textBox_username.TextChanged -= new System.EventHandler(checkBox_OnChanged);
             textBox_password.TextChanged -= new System.EventHandler(checkBox_OnChanged);
+            textBox_Domain.TextChanged -= new System.EventHandler(checkBox_OnChanged);
 
             checkBox_sLog.CheckedChanged -= new System.EventHandler(checkBox_CheckedChanged);
             checkBox_displaySwop.CheckedChanged -= new System.EventHandler(checkBox_CheckedChanged);
