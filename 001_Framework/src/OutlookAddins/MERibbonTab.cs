@@ -57,6 +57,7 @@ namespace OutlookAddins
         /// calls before any ribbon has loaded.
         /// </summary>
         private IRibbonUI ribbon;
+        private readonly object syncRunLock = new object();
         /// <summary>
         /// Shared configuration. Its UserTextLabels, Toolbars, profile settings and the
         /// ThreadRuning flag drive every callback below.
@@ -520,15 +521,20 @@ namespace OutlookAddins
                 }
 
                 LogicOutlook.BlockDefaultSend = true;
-                object aitem = (control.Context as Outlook.Inspector).CurrentItem;
-                Outlook.MailItem mailItem = aitem as Outlook.MailItem;
-
-                if (mailItem != null)
+                try
                 {
-                    await LogicOutlook.ExportAndSendMailItem(2, mailItem);
-                }
+                    object aitem = (control.Context as Outlook.Inspector).CurrentItem;
+                    Outlook.MailItem mailItem = aitem as Outlook.MailItem;
 
-                LogicOutlook.BlockDefaultSend = false;
+                    if (mailItem != null)
+                    {
+                        await LogicOutlook.ExportAndSendMailItem(2, mailItem);
+                    }
+                }
+                finally
+                {
+                    LogicOutlook.BlockDefaultSend = false;
+                }
             }
         }
 
@@ -573,14 +579,20 @@ namespace OutlookAddins
                 }
 
                 LogicOutlook.BlockDefaultSend = true;
-                object aitem = (control.Context as Outlook.Inspector).CurrentItem;
-                Outlook.MailItem mailItem = aitem as Outlook.MailItem;
-
-                if (mailItem != null)
+                try
                 {
-                    await LogicOutlook.ExportAndSendMailItem(6, mailItem);
+                    object aitem = (control.Context as Outlook.Inspector).CurrentItem;
+                    Outlook.MailItem mailItem = aitem as Outlook.MailItem;
+
+                    if (mailItem != null)
+                    {
+                        await LogicOutlook.ExportAndSendMailItem(6, mailItem);
+                    }
                 }
-                LogicOutlook.BlockDefaultSend = false;
+                finally
+                {
+                    LogicOutlook.BlockDefaultSend = false;
+                }
             }
         }
         /// <summary>
@@ -642,7 +654,16 @@ namespace OutlookAddins
                 // A click while a sync is running acts as a stop request. Answering Yes clears the
                 // busy flag and redraws the button. Either way the method returns without starting
                 // a new run.
-                if (ConfigLogic.ThreadRuning)
+                bool syncBusy;
+                lock (syncRunLock)
+                {
+                    syncBusy = ConfigLogic.ThreadRuning;
+                    if (!syncBusy)
+                    {
+                        ConfigLogic.ThreadRuning = true;
+                    }
+                }
+                if (syncBusy)
                 {
                     if (MessageBox.Show(
                         ConfigLogic.UserTextLabels.OnsynkroniseringButtonMessage,
@@ -1173,6 +1194,7 @@ namespace OutlookAddins
                 LogicOutlook.AutoUpdateEmne = ConfigLogic.UserConfig.AutoUpdateEmne;
             }
             // Subscribed on every StartScript run.
+            LogicOutlook.DebugMessage -= LogicOutlook_DebugMessage;
             LogicOutlook.DebugMessage += LogicOutlook_DebugMessage;
             // A fresh start timer is created on each run, but SetRunAtStartUp enables only the
             // first. On later runs the new timer therefore stays disabled.
@@ -1186,14 +1208,15 @@ namespace OutlookAddins
         }
 
         /// <summary>
-        /// The 500 ms timer keeps the default AutoReset, but OnStartFunction disables it on its
-        /// first tick, so the start-up work runs once. The tick arrives on a thread-pool thread.
+        /// The 500 ms timer has AutoReset off, so each enabled timer ticks only once and the
+        /// start-up work runs once. The tick arrives on a thread-pool thread.
         /// </summary>
         private void InitOnStartFunction()
         {
             OnStartFunctionTimer = new System.Timers.Timer()
             {
                 Interval = 500,
+                AutoReset = false,
                 Enabled = false
             };
 
@@ -1255,7 +1278,7 @@ namespace OutlookAddins
         /// </summary>
         private int LoadSettingsFile()
         {
-            return LoadSettingsFileAync().Result;
+            return LoadSettingsFileAync().GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -1275,8 +1298,8 @@ namespace OutlookAddins
                 return 1;
             }
             FileInfo TextFile = this.ConfigLogic.GetLanguageFiles(Thread.CurrentThread.CurrentCulture.Name);
-            await Task.Run(() => this.LoadUserLabelsConfig(TextFile.FullName));
-            await Task.Run(() => this.LoadIniSettingsConfig());
+            await Task.Run(() => this.LoadUserLabelsConfig(TextFile.FullName)).ConfigureAwait(false);
+            await Task.Run(() => this.LoadIniSettingsConfig()).ConfigureAwait(false);
             if (!new FileInfo(this.ConfigLogic.CoreConfig.DorveroIniDirectory).Exists)
             {
                 return 2;
@@ -1286,9 +1309,9 @@ namespace OutlookAddins
             try
             {
                 this.ConfigLogic.ReadConfig(this.ConfigLogic.CoreConfig.DorveroIniDirectory);
-                await Task.Run(() => this.ConfigLogic.LoadOutlookConfig());
-                await Task.Run(() => this.ConfigLogic.LoadUserConfig());
-                await Task.Run(() => this.ConfigLogic.LoadProfileConfig());
+                await Task.Run(() => this.ConfigLogic.LoadOutlookConfig()).ConfigureAwait(false);
+                await Task.Run(() => this.ConfigLogic.LoadUserConfig()).ConfigureAwait(false);
+                await Task.Run(() => this.ConfigLogic.LoadProfileConfig()).ConfigureAwait(false);
 
             }
             catch (Exception ex)
