@@ -21,15 +21,19 @@ namespace Dorvero.Core.Communication
             DeviesModeChanged?.Invoke(this, new DeviesModeChangeEventArgs(mode));
         }
         private static CommunicationLogic instance;
+        private static readonly object instanceSyncRoot = new object();
         public string UserId { get; set; } = string.Empty;
         private Log DebugLog { get; } = Log.GetInstance();
         private TcpClient CurrentTcpClient { get; set; } = new TcpClient();
         private readonly object socketSyncRoot = new object();
         public static CommunicationLogic GetInstance()
         {
-            if (instance == null)
+            lock (instanceSyncRoot)
             {
-                instance = new CommunicationLogic();
+                if (instance == null)
+                {
+                    instance = new CommunicationLogic();
+                }
             }
 
             return instance;
@@ -121,6 +125,7 @@ namespace Dorvero.Core.Communication
             try
             {
                 CurrentHost = new HostServer(hostname, port);
+                CurrentTcpClient?.Close();
                 CurrentTcpClient = new TcpClient(CurrentHost.Hostname, CurrentHost.Port);
                 return true;
             }
@@ -310,11 +315,13 @@ namespace Dorvero.Core.Communication
                     int size = -1;
                     int retryCount = 10;
                     int sockErrCont = 5;
+                    int peeked = 0;
+                    byte[] header = new byte[6];
                     while (size < 0)
                     {
                         try
                         {
-                            CurrentTcpClient.Client.Receive(sizedBuffer, 6, SocketFlags.Peek);
+                            peeked = CurrentTcpClient.Client.Receive(header, 6, SocketFlags.Peek);
                             sockErrCont = 5;
                         }
                         catch (SocketException ex)
@@ -326,6 +333,7 @@ namespace Dorvero.Core.Communication
                                 continue;
                             }
                             DebugLog.Message(ex.Message);
+                            KeepAliveTimer.Start();
                             throw new SocketException(ex.ErrorCode);
                         }
                         catch (CommunicationException ex)
@@ -334,7 +342,7 @@ namespace Dorvero.Core.Communication
                             return new byte[0];
                         }
 
-                        size = GetReceiveSize(sizedBuffer);
+                        size = peeked < 6 ? -1 : GetReceiveSize(header);
                         if (size > 0)
                         {
                             break;
@@ -382,7 +390,7 @@ namespace Dorvero.Core.Communication
 
         public bool IsConnect(HostServer host)
         {
-            return (CurrentHost.Hostname == host.Hostname) && (CurrentHost.Port == host.Port);
+            return (CurrentHost != null) && (CurrentHost.Hostname == host.Hostname) && (CurrentHost.Port == host.Port);
         }
 
         private int Receive(byte[] buffer, int offset, int size, int timeout)
@@ -399,7 +407,12 @@ namespace Dorvero.Core.Communication
                 }
                 try
                 {
-                    read += CurrentTcpClient.Client.Receive(buffer, offset + read, size - read, SocketFlags.None);
+                    int received = CurrentTcpClient.Client.Receive(buffer, offset + read, size - read, SocketFlags.None);
+                    if (received == 0)
+                    {
+                        return (int)OperationError.Other;
+                    }
+                    read += received;
                 }
                 catch (SocketException ex)
                 {
