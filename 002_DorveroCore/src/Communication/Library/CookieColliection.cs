@@ -72,7 +72,7 @@ namespace Dorvero.Core.Communication.Library
 
     public void Swap(string guid)
     {
-      if (_aktivGuid == guid)
+      if (_aktivGuid == guid || !Exists(x => x.Guid.Equals(guid)))
       {
         return;
       }
