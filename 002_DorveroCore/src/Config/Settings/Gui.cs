@@ -30,7 +30,7 @@ namespace Config.Settings
         [Browsable(true)]
         [Description("Size")]
         [Category("Size Settings")]
-        [DefaultValue(0.9)]
+        [DefaultValue(0.9652)]
         public double WidthFactor
         { get { return widthFactor; } set { widthFactor = value; } }
 
@@ -38,7 +38,7 @@ namespace Config.Settings
         [Browsable(true)]
         [Description("Size")]
         [Category("Size Settings")]
-        [DefaultValue(0.8)]
+        [DefaultValue(0.8208)]
         public double HeightFactor
         { get { return heightFactor; } set { heightFactor = value; } }
 
@@ -59,16 +59,16 @@ namespace Config.Settings
         {
 
             XmlSerializer reader = new XmlSerializer(typeof(Gui));
-            using (StreamReader file = new StreamReader(filename))
+            try
             {
-                try
+                using (StreamReader file = new StreamReader(filename))
                 {
                     return reader.Deserialize(file) as Gui;
                 }
-                catch (Exception)
-                {
-                    return new Gui();
-                }
+            }
+            catch (Exception)
+            {
+                return new Gui();
             }
         }
 
