@@ -167,6 +167,7 @@ namespace Dorvero.Core.Config.Settings
       }
       catch (Exception)
       {
+        throw;
       }
     }
   }
