@@ -294,7 +294,7 @@ namespace Dorvero.Core.Constants
 
             if (path.IndexOf("%APPDATA%") >= 0)
             {
-                ret = path.Replace("%APPDATA%",
+                ret = ret.Replace("%APPDATA%",
                     Environment.GetFolderPath(
                     Environment.SpecialFolder.ApplicationData
                     ));
@@ -302,7 +302,7 @@ namespace Dorvero.Core.Constants
 
             if (path.IndexOf("%PROGRAMFILES%") >= 0)
             {
-                ret = path.Replace("%PROGRAMFILES%",
+                ret = ret.Replace("%PROGRAMFILES%",
                         "C:\\Program Files"
                     );
             }
