@@ -343,7 +343,7 @@ namespace Dorvero.Core.Constants
             string r = RGB.Substring(0, 3);
             string g = RGB.Substring(3, 3);
             string b = RGB.Substring(6, 3);
-            return GetColor(r, g, b);
+            return GetColor(r, b, g);
         }
 
         public static Color GetColor(int R, int B, int G)
@@ -382,7 +382,7 @@ namespace Dorvero.Core.Constants
             byte A = (byte)c1.A;
 
             int R = (int)(c1.R * factor);
-            if (R > 255) { R = (int)(c1.R * 2 - factor); }
+            if (R > 255 & loopOver) { R = (int)(c1.R * (2 - factor)); }
             if (R > 255) { R = 255; }
 
             int G = (int)(c1.G * factor);
@@ -390,7 +390,7 @@ namespace Dorvero.Core.Constants
             if (G > 255) { G = 255; }
 
             int B = (int)(c1.B * factor);
-            if (B > 255 & loopOver) { B = (int)(c1.B * 2 - factor); }
+            if (B > 255 & loopOver) { B = (int)(c1.B * (2 - factor)); }
             if (B > 255) { B = 255; }
 
             return System.Drawing.Color.FromArgb(A, R, G, B);
@@ -524,9 +524,9 @@ namespace Dorvero.Core.Constants
                 RYYYY = date.Substring(0, 4);
                 MM = date.Substring(4, 2);
                 DD = date.Substring(6, 2);
-                // The layout is read as yyyyMMdd first, and if positions 6 and 7 hold more than 31
-                // the same text is re-read as ddMMyyyy.
-                if (GetIntValue(DD) > 31)
+                // The layout is read as yyyyMMdd first, and if positions 6 and 7 hold more than 31,
+                // or positions 4 and 5 hold more than 12, the same text is re-read as ddMMyyyy.
+                if (GetIntValue(DD) > 31 || GetIntValue(MM) > 12)
                 {
                     RYYYY = date.Substring(4, 4);
                     MM = date.Substring(2, 2);
