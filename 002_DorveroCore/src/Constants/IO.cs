@@ -61,7 +61,7 @@ namespace Dorvero.Core.Constants
 
         public static void RemoveFileAttributes(string path, FileAttributes key)
         {            
-            File.SetAttributes(path, ((key & key) & ~key));
+            File.SetAttributes(path, (File.GetAttributes(path) & ~key));
         }
 
         public static bool IsFileReadOnly(string path)
