@@ -39,7 +39,7 @@ namespace Dorvero . Core . MivaTra . DorveroParameter . Library
 
         public string GetFieldValue(int id)
         {
-            if (Owner.FieldCount < id) return string.Empty;
+            if (Owner.FieldCount <= id) return string.Empty;
 
             return _felts [id].TrimEnd();
         }
@@ -283,7 +283,7 @@ namespace Dorvero . Core . MivaTra . DorveroParameter . Library
             get
             {
                 if (string.IsNullOrEmpty(_item)) return false;
-                if (Items.Count() < 11)
+                if (Items.Count() < 12)
                 {
                     return false;
                 }
