@@ -67,6 +67,8 @@ namespace Dorvero.Core.MivaTra.CognitiveServices
                 if (this._culture == null || this._culture.Name != value.Name)
                 {
                     this._culture = value;
+                    this._customWordList = null;
+                    this._ignoreList = null;
                     if (this.Dictionary.IsDictionarieValid(this._culture.Name))
                     {
                         if (!File.Exists(this.DictionaryFile) || !File.Exists(this.AffixFile))
@@ -287,9 +289,10 @@ namespace Dorvero.Core.MivaTra.CognitiveServices
             {
                 this._wordList = WordList.CreateFromFiles(this.DictionaryFile, this.AffixFile);
             }
-            catch (FileNotFoundException)
+            catch (FileNotFoundException e)
             {
-
+                this._wordList = null;
+                Log.GetInstance().Message("#LoadWordList : " + e.ToString());
             }
         }
 
@@ -320,19 +323,25 @@ namespace Dorvero.Core.MivaTra.CognitiveServices
             {
                 // Download word file
                 Uri url = new Uri(this.baseUrl + path + "/" + wordFile);
-                WebClient wc = new WebClient();
-                wc.DownloadFile(url, Path.Combine(directory.FullName, wordFile));
+                using (WebClient wc = new WebClient())
+                {
+                    wc.DownloadFile(url, Path.Combine(directory.FullName, wordFile));
+                }
 
                 // Download rule file
                 Uri url1 = new Uri(this.baseUrl + path + "/" + ruleFile);
-                WebClient wc1 = new WebClient();
-                wc1.DownloadFile(url1, Path.Combine(directory.FullName, ruleFile));
+                using (WebClient wc1 = new WebClient())
+                {
+                    wc1.DownloadFile(url1, Path.Combine(directory.FullName, ruleFile));
+                }
 
                 // Download description file
                 
                 Uri url2 = new Uri(this.baseUrl + path + "/description.xml");
-                WebClient wc2 = new WebClient();
-                wc2.DownloadFile(url2, Path.Combine(directory.FullName, "description.xml"));
+                using (WebClient wc2 = new WebClient())
+                {
+                    wc2.DownloadFile(url2, Path.Combine(directory.FullName, "description.xml"));
+                }
             }
             catch (WebException e)
             {
@@ -364,7 +373,7 @@ namespace Dorvero.Core.MivaTra.CognitiveServices
                 flag = true;
                 using (StreamWriter writer = new StreamWriter(strFile))
                 {
-                    writer.Write(myString);
+                    writer.Write(string.Empty);
                 }
             }
 
@@ -387,8 +396,10 @@ namespace Dorvero.Core.MivaTra.CognitiveServices
                 // Download word file
                 {
                     Uri url = new Uri(baseUrl + this.DictionaryPath.Path + "/" + this.DictionaryPath.WordFile);
-                    WebClient wc = new WebClient();
-                    wc.DownloadFile(url, Path.Combine(this.Directory.FullName, this.DictionaryPath.WordFile));
+                    using (WebClient wc = new WebClient())
+                    {
+                        wc.DownloadFile(url, Path.Combine(this.Directory.FullName, this.DictionaryPath.WordFile));
+                    }
                 }
 
                 flag = true;
@@ -397,12 +408,14 @@ namespace Dorvero.Core.MivaTra.CognitiveServices
                 {
                     using (StreamWriter writer = new StreamWriter(strFile))
                     {
-                        writer.Write(myString);
+                        writer.Write(string.Empty);
                     }
 
                     Uri url = new Uri(this.baseUrl + this.DictionaryPath.Path + "/" + this.DictionaryPath.RuleFile);
-                    WebClient wc = new WebClient();
-                    wc.DownloadFile(url, Path.Combine(this.Directory.FullName, this.DictionaryPath.RuleFile));
+                    using (WebClient wc = new WebClient())
+                    {
+                        wc.DownloadFile(url, Path.Combine(this.Directory.FullName, this.DictionaryPath.RuleFile));
+                    }
                     flag = true;
 
                     using (StreamWriter writer = new StreamWriter(strFile))
