@@ -15,7 +15,7 @@ namespace Dorvero.Core.MivaTra.Collection
             {
                 if (_selected == null)
                 {
-                    _selected = Groups.First();
+                    _selected = Groups.FirstOrDefault();
                 }
                 return _selected;
             }
