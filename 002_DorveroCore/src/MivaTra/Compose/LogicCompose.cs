@@ -45,7 +45,7 @@ namespace Dorvero.Core.MivaTra.Compose
                     return
                             Constants.Functions.TruncateLongString(
                                  string.Format(
-                                    "{0}{1}{2,24}",
+                                    "{0}{1}{2,-24}",
                                     "*",
                                     this.Header.KeyString,
                                     Constants.Functions.TruncateLongString(this.Header.SubAction, 24)
