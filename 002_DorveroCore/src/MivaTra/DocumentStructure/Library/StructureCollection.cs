@@ -128,9 +128,13 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
                 return;
             }
             // Runs the same loaders on the existing object. Unlike Add, a RefDocNumber that now
-            // points to an absent entry does not bring in a parent here. This method does not
-            // empty the FejlGrund, MeetingMembers or SignInAndOuts lists before the loaders add to
-            // them.
+            // points to an absent entry does not bring in a parent here. This method empties the
+            // CarbonCopyings, FejlGrund, MeetingMembers and SignInAndOuts lists before the loaders
+            // add to them.
+            item.CarbonCopyings.Clear();
+            item.FejlGrund.Clear();
+            item.MeetingMembers.Clear();
+            item.SignInAndOuts.Clear();
             GetData(item);
             GetSignInOut(item, 1);
             GetMeeting(item, 1);
