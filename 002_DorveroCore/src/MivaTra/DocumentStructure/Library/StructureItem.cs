@@ -437,7 +437,7 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
             else
             {
                 return FupLabel + " " +
-                        Start.ToString("d. MMM yyyy") + " " + str_start_time;
+                        Start.ToString("d. MMM yyyy") + " " + str_start_time + str_start_times;
             }
         }
     }
