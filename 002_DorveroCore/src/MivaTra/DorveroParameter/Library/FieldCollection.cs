@@ -229,7 +229,10 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
                     {
                         _focusField = Find(x => x.F.Equals(4));
                     }
-                    catch (ArgumentOutOfRangeException) { }
+                    catch (ArgumentOutOfRangeException)
+                    {
+                        _focusField = Find(x => x.F.Equals(4));
+                    }
                 }
 
                 return _focusField;
@@ -393,6 +396,10 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
                 try
                 {
                     var field = GetField(y, x);
+                    if (field == null)
+                    {
+                        throw new ArgumentNullException("field");
+                    }
                     UpdateField(y, x, Functions.ConvertToDorveroDateTime(value, field.EditType));
                 }
                 catch (ArgumentNullException ex) { throw new MivaTraException(string.Format("Field was not found {0},{1}", y, x), ex); }
@@ -409,7 +416,12 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         {
             try
             {
-                GetField(y, x).Value = value;
+                var field = GetField(y, x);
+                if (field == null)
+                {
+                    throw new ArgumentNullException("field");
+                }
+                field.Value = value;
             }
             catch (ArgumentNullException ex) { throw new MivaTraException(string.Format("Field was not found {0},{1}", y, x), ex); }
         }
