@@ -332,9 +332,9 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         {
             get
             {
-                // Computed on first read and cached; later changes to X, Y or ExternalLength,
-                // including through UpdateData, do not reach it, and a result of (0,0) is
-                // recomputed on every read.
+                // Computed on first read and cached; later changes to X, Y or ExternalLength
+                // do not reach it except through UpdateData, which clears it, and a result of
+                // (0,0) is recomputed on every read.
                 if (_end.IsEmpty)
                 {
                     int X_End = Start.X + ExternalLength;
@@ -706,6 +706,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         {
             // Takes over all of the other field's definition, value and links; LoadValue is
             // replaced too, so the field is no longer Dirty.
+            _end = Point.Empty;
             SetupFieldData(iField.loadString, true);
         }
 
