@@ -52,6 +52,8 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             this.Nip = item.Nip;
             this.Condition = item.Condition;
             this.Visible = item.Visible;
+            this.Enabled = item.Enabled;
+            _autoGen = item.AutoGen;
         }
 
         #endregion Constructors
