@@ -199,11 +199,12 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
 
         private void GetServerTimeDifference()
         {
+            // Client
+            DateTime startClient = DateTime.Now;
+
             // Server
             DateTime serverTimeStamp = MivaTra.GetServerTimeStamp();
 
-            // Client
-            DateTime startClient = DateTime.Now;
             DateTime finisClient = DateTime.Now;
 
             TimeSpan computeTimeSpan = (finisClient.Subtract(startClient));
@@ -218,10 +219,17 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
 
         private async void UpdateUserName()
         {
-            await Task.Run(() =>
+            try
             {
-                MivaTra.UpdateUserNameOnServer();
-            });
+                await Task.Run(() =>
+                {
+                    MivaTra.UpdateUserNameOnServer();
+                });
+            }
+            catch (Exception ex)
+            {
+                Debuglog.Message(string.Format("[UpdateUserName] {0}", ex));
+            }
         }
 
         public UserSettings(LogicMivaTra mivaTra)
