@@ -101,7 +101,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             get
             {
                 string[] data = Value.Split(Convert.ToChar(Page));
-                if (data.Count() > 1)
+                if (data.Count() > 1 && data[0].Length >= 5)
                 {
                     return data[0].Substring(5);
                 }
