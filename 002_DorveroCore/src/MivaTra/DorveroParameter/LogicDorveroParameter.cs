@@ -731,7 +731,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter
                         AktivUnit.Web = SetWeb(s);
                         break;
                     case "/dom=":
-                        domain = p.Substring(6);
+                        domain = p.Substring(5);
                         break;
                     case "/cond":
                         SetCondTable(s);
