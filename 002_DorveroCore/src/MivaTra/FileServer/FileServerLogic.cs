@@ -352,7 +352,10 @@ namespace Dorvero.Core.MivaTra.FileServer
             {
                 return;
             }
-            SetState(FileServerState.Searching);
+            if (!TrySetState(FileServerState.Searching, FileServerState.Idle))
+            {
+                return;
+            }
 
             FileInfo[] files = MeraudPath.GetFiles("merat*");
 
@@ -380,7 +383,7 @@ namespace Dorvero.Core.MivaTra.FileServer
 
         private void SocketRead_Tick(object sender, ElapsedEventArgs e)
         {
-            if ((State != FileServerState.Idle) && (State != FileServerState.Requesting))
+            if (!TrySetState(FileServerState.Reading, FileServerState.Idle, FileServerState.Requesting))
             {
                 return;
             }
@@ -414,6 +417,7 @@ namespace Dorvero.Core.MivaTra.FileServer
                         Message(Library.DebuggingMode.Debug, "SocketRead_Tick.ReConnect (" + nce.Message + ")");
                         return;
                     }
+                    return;
                 }
                 SocketMessage(Library.DebuggingMode.Debug, MessageType.Receive, cRecv);
                 GetFileRequest(FilterRequest(cRecv));
@@ -451,7 +455,10 @@ namespace Dorvero.Core.MivaTra.FileServer
                 return;
             }
             byte[] cRecv = new byte[file.Size];
-            Receive(cRecv, 0, cRecv.Length, 10000);
+            if (Receive(cRecv, 0, cRecv.Length, 10000) != 0)
+            {
+                return;
+            }
             file.FileData = cRecv;
             bool eof = file.EndFile();
             if (SendKeepUpdate)
@@ -492,7 +499,7 @@ namespace Dorvero.Core.MivaTra.FileServer
                 {
                     continue;
                 }
-                string[] arr = value.Split(new char[] { '=' });
+                string[] arr = value.Split(new char[] { '=' }, 2);
                 if (arr.Count() > 1)
                 {
                     Message(Library.DebuggingMode.Message, value ?? "");
@@ -728,7 +735,10 @@ namespace Dorvero.Core.MivaTra.FileServer
                     }
                 }
                 while (sentBytes < size);    // alle Daten gesendet?                        
-                SetState(FileServerState.Requesting);
+                if (State != FileServerState.UpdateFile)
+                {
+                    SetState(FileServerState.Requesting);
+                }
                 return 0;
             }
         }
@@ -746,7 +756,12 @@ namespace Dorvero.Core.MivaTra.FileServer
                     }
                     try
                     {
-                        readBytes += CurrentTcpClient.Client.Receive(buffer, offset + readBytes, size - readBytes, SocketFlags.None);
+                        int received = CurrentTcpClient.Client.Receive(buffer, offset + readBytes, size - readBytes, SocketFlags.None);
+                        if (received == 0 && size > 0)
+                        {
+                            return 1;
+                        }
+                        readBytes += received;
                     }
                     catch (SocketException se)
                     {
@@ -860,6 +875,10 @@ namespace Dorvero.Core.MivaTra.FileServer
                 return false;
             }
             byte[] bufferFile = IO.ReadAllBytes(@file.FullName);
+            if (bufferFile.Length == 0)
+            {
+                bufferFile = new byte[fileSize];
+            }
             try
             {
                 SendMessage(bufferFile);
@@ -883,6 +902,19 @@ namespace Dorvero.Core.MivaTra.FileServer
             }
             _state = state;
         }
+        private bool TrySetState(FileServerState state, params FileServerState[] expected)
+        {
+            lock (StateRoot)
+            {
+                if (!expected.Contains(_state))
+                {
+                    return false;
+                }
+                _state = state;
+            }
+            OnStateChange(state);
+            return true;
+        }
         public void DoUpdateFile()
         {
             DoUpdateFile(FileServerState.Idle);
@@ -897,7 +929,10 @@ namespace Dorvero.Core.MivaTra.FileServer
             {
                 return;
             }
-            SetState(FileServerState.UpdateFile);
+            if (!TrySetState(FileServerState.UpdateFile, FileServerState.Idle))
+            {
+                return;
+            }
             foreach (FileInfo item in Folder.MeraindPath.GetFiles())
             {
                 if (item.Extension.ToLower() == ".wait") { continue; }
@@ -954,6 +989,7 @@ namespace Dorvero.Core.MivaTra.FileServer
         private System.Timers.Timer _meratTimer;
         private readonly object ImportRoot = new object();
         private readonly object SocketRoot = new object();
+        private readonly object StateRoot = new object();
         private Library.DebuggingMode _runningMode;
         private Library.HostServer _hostServer;
         private string _userId;
