@@ -216,7 +216,7 @@ namespace Dorvero.Core.MivaTra.FileServer
 
             if (j != 0)
             {
-                return buffer.Substring(0, j);
+                return buffer.Substring(0, j + 1);
             }
             else
             {
@@ -242,7 +242,7 @@ namespace Dorvero.Core.MivaTra.FileServer
             }
 
             string bodyAll = Body;
-            if (bodyAll.Length < internalLength)
+            if (bodyAll.Length <= internalLength)
             {
                 return bodyAll;
             }
