@@ -403,7 +403,7 @@ namespace Dorvero.Core.MivaTra.GreenPage.Library
         {
             get
             {
-                if (!String.IsNullOrEmpty(Title))
+                if (!String.IsNullOrEmpty(title))
                     return false;
 
                 if (SelectedOption != null && SelectedOption.IsEnhedUnit && SelectedOption.IsCodeUnit)
@@ -763,7 +763,7 @@ namespace Dorvero.Core.MivaTra.GreenPage.Library
             {
                 GreenPageItem item = Owner.Owner.Find(x => x.Index == excludeItem.LineIndex);
 
-                if (excludeItem.HasIndex(item.SelectedOption.Index))
+                if (item.SelectedOption != null && excludeItem.HasIndex(item.SelectedOption.Index))
                 {
                     GreenPageOptionItem optionItem = item.Options.GetFirstFree(excludeItem.Options);
                     ConflictItem conflictItem = new ConflictItem(optionItem);
