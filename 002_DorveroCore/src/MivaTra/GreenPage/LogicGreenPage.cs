@@ -124,7 +124,7 @@ namespace Dorvero.Core.MivaTra.GreenPage
                 foreach (var item in gr.Options)
                 {
                     if (position >= text.Length) break;
-                    if (text.Length < item.Input.Length) break;
+                    if (text.Length - position < item.Input.Length) break;
                     if (text.Substring(position, item.Input.Length) == item.Input)
                     {
                         gr.SelectedOption = item;
