@@ -69,6 +69,7 @@ namespace Dorvero.Core.MivaTra.GroupStructure.Library
         {
             get
             {
+                if (_ctrl == null) return string.Empty;
                 int start = _ctrl.IndexOf('(') + 1;
                 int end = _ctrl.IndexOf(')', start) < 0 ? _ctrl.Length : _ctrl.IndexOf(')', start);
                 return _ctrl.Substring(start, end - start);
