@@ -101,7 +101,7 @@ namespace Dorvero.Core.MivaTra.Library
             {
                 return Find(x => x.Description.Equals(categorieName)).Code;
             }
-            catch (ArgumentNullException e)
+            catch (NullReferenceException e)
             {
                 throw new MivaTraException("DocumentType " + categorieName + " Not Fount", e);
             }
