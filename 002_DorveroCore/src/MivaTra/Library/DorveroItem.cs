@@ -380,7 +380,7 @@ namespace Dorvero.Core.MivaTra.Library
             parameter.AktivUnit.Fields.UpdateField(12, 15, Body);
             parameter.AktivUnit.Fields.UpdateField(13, 15, RefDocument);
             parameter.AktivUnit.Fields.UpdateField(21, 15, CategorieCode);
-            parameter.AktivUnit.Fields.UpdateField(28, 15, this.EntryID);
+            parameter.AktivUnit.Fields.UpdateField(28, 15, entryId);
             parameter.AktivUnit.Fields.Last().Value = "1";
             DebugLog.Message("#Dorvero Update " + DocumentId);
             MivaTraLogic.Parameter = MivaTraLogic.Submit(parameter, SumbitType.Update, Sender);
