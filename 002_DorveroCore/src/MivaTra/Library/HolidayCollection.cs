@@ -30,7 +30,7 @@ namespace Dorvero.Core.MivaTra.Library
 
         public new void Add(Holiday item)
         {
-            if (Find(x => x.Equals(item)) != null) return;
+            if (Find(x => x.StartDate == item.StartDate && x.EndDate == item.EndDate && x.Subject == item.Subject) != null) return;
 
             base.Add(item);
             OnHolidayItemAdded(item);
