@@ -35,7 +35,7 @@ namespace Dorvero.Core.MivaTra.Library
         public void ResetUpdateFlags()
         {
             foreach (var item in this)
-                item.UpdateRequired = true;
+                item.UpdateRequired = false;
         }
 
         public List<CalendarItem> AktivItems
