@@ -614,7 +614,7 @@ namespace Dorvero.Core.MivaTra
                             dorveroValue = updateData[1];
                         }
                         string text = Functions.ConvertDorveroString(dorveroValue);
-                        if (text.IndexOf("\r\n") <= 0)
+                        if (text.IndexOf("\r\n") < 0)
                             text = text.Replace("\n", "\r\n");
                         compose.Field.Add(new Field(field.Y, field.X, text));
                     }
@@ -896,6 +896,7 @@ namespace Dorvero.Core.MivaTra
                 compose.Field.Add(new Field(num1, num2, num3, 0, val));
                 num1 += num3;
             }
+            num1 = 3528;
             for (int index = 0; index < 4; ++index)
             {
                 string val = string.Empty;
