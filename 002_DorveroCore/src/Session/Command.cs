@@ -200,7 +200,7 @@ namespace Dorvero.Core.Session
                 {
                     pkValue = "=" + field.DorveroLinkValue;
                 }
-                for ( int i = field.Owner.Fields.IndexOf( field ) - 1; ( i > 0 ); i-- )
+                for ( int i = field.Owner.Fields.IndexOf( field ) - 1; ( i >= 0 ); i-- )
                 {
                     if ( field.Owner.Fields[ i ].Type != ParameterFieldType.KeyWord )
                     {
