@@ -161,7 +161,7 @@ namespace Dorvero.Core.Session
         {
             get
             {
-                return this._prioritys.Aktiv;
+                return this.Prioritys.Aktiv;
             }
         }
 
