@@ -552,7 +552,7 @@ namespace Dorvero.Core.Session
 
             if (d1.HasError)
             {
-                parameter = SessionLogic.Priority.Command.QuickTran("NG01", item.EntryId);
+                parameter = this.Command.QuickTran("NG01", item.EntryId);
                 throw new ParameterErrorException(d1.FirstErrorMessage, parameter);
             }
 
@@ -622,7 +622,10 @@ namespace Dorvero.Core.Session
         {
 
             base.Remove(item);
-            Aktiv = null;
+            if (ReferenceEquals(Aktiv, item))
+            {
+                Aktiv = null;
+            }
             this.LogicSession.OnPriorityItemRemoved(item);
         }
 
@@ -677,7 +680,10 @@ namespace Dorvero.Core.Session
         public void Close(Priority item)
         {
             Remove(item);
-            Aktiv = null;
+            if (ReferenceEquals(Aktiv, item))
+            {
+                Aktiv = null;
+            }
         }
 
         /// <summary>
