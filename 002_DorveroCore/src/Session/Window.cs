@@ -409,6 +409,7 @@ namespace Dorvero.Core.Session
         private WindowState _state;
         private bool _dirtyState;
         private Timer changeTimer;
+        private readonly object _dirtyLock = new object();
         #endregion
 
         #region Events
@@ -592,10 +593,14 @@ namespace Dorvero.Core.Session
         /// <param name="e">The <see cref="ElapsedEventArgs"/> instance containing the event data.</param>
         private void ChangeTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (_dirtyState != this.IsDirty)
+            lock (_dirtyLock)
             {
-                _dirtyState = this.IsDirty;
-                OnWindowDirtyStateChange(this.IsDirty);
+                bool dirty = this.IsDirty;
+                if (_dirtyState != dirty)
+                {
+                    _dirtyState = dirty;
+                    OnWindowDirtyStateChange(dirty);
+                }
             }
         }
 
@@ -714,6 +719,7 @@ namespace Dorvero.Core.Session
             }
             Aktiv = item;
             base.Add(item);
+            item?.ChangeTimer.Start();
             this.Priority.SessionLogic.OnWindowAdded(item);
         }
 
@@ -724,6 +730,7 @@ namespace Dorvero.Core.Session
         public new void Remove(Window item)
         {
             base.Remove(item);
+            item?.ChangeTimer.Stop();
             this.Priority.SessionLogic.OnWindowRemoved(item);
         }
 
