@@ -70,7 +70,7 @@ namespace Dorvero.Office.Extension.Excel
         public string Link { 
             get
             {
-                if (_link.Length == 0)
+                if (string.IsNullOrEmpty(_link))
                 {
                     return string.Empty;
                 }
