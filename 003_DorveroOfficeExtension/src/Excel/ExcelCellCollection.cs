@@ -86,7 +86,8 @@ namespace Dorvero.Office.Extension.Excel
                     int code = ToInt(lineParts[1 + lineNr * 3], 0);
                     string valueString = lineParts[2 + lineNr * 3];
 
-                    fontstyle = 0;
+                    if (code == 1)
+                        fontstyle = 0;
 
                     if (code == 1)
                     {
@@ -106,7 +107,8 @@ namespace Dorvero.Office.Extension.Excel
                         link = valueString;
                     if (code == 3)
                         note = this.ExcelRow.LogicExcel.TrimStartAndEnd(valueString, '\"').Replace(@"&#10","\n");
-                    border = Borders.None;
+                    if (code == 4)
+                        border = Borders.None;
                     if (code == 4)
                     {
                         if (valueString[0] == '1')
@@ -118,7 +120,8 @@ namespace Dorvero.Office.Extension.Excel
                         if (valueString[3] == '1')
                             border = border | Borders.Buttom;
                     }
-                    format = "@";
+                    if (code == 5)
+                        format = "@";
                     if (code == 5)
                         format = valueString;
                 }
