@@ -13,7 +13,7 @@ namespace Dorvero.Office.Extension.Excel
 
         public LogicExcel LogicExcel { get; }
 
-        public int MaxCells => this.OrderByDescending(x => x.Cells.Count).First().Cells.Count;
+        public int MaxCells => this.Count == 0 ? 0 : this.OrderByDescending(x => x.Cells.Count).First().Cells.Count;
 
         public object[,] DataTable
         {
