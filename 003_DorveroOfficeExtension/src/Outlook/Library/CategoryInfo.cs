@@ -92,14 +92,19 @@ namespace Dorvero.Office.Extension.Outlook.Library
                     return OlCategoryColor.olCategoryColorOrange;
                 case 18:
                     return OlCategoryColor.olCategoryColorPeach;
+                case 19:
                 case 29:
                     return OlCategoryColor.olCategoryColorPurple;
+                case 20:
                 case 30:
                     return OlCategoryColor.olCategoryColorRed;
+                case 21:
                 case 31:
                     return OlCategoryColor.olCategoryColorSteel;
+                case 22:
                 case 32:
                     return OlCategoryColor.olCategoryColorTeal;
+                case 23:
                 case 33:
                     return OlCategoryColor.olCategoryColorYellow;
                 default:
