@@ -39,7 +39,7 @@ namespace Dorvero.Office.Extension.Outlook.Library
                     var x = Encoding.UTF8.GetString(convertedBytes).Split('\n');
                     foreach (var item in x)
                     {
-                        if (item.Length > 0)
+                        if (item.EndsWith("\r"))
                             FileData.Add(item.Substring(0, item.Length - 1));
                         else
                             FileData.Add(item);
@@ -133,14 +133,14 @@ namespace Dorvero.Office.Extension.Outlook.Library
                 D = "Cc:";
                 if (line.Length > D.Length && line.ToLower().Substring(0, D.Length) == D.ToLower())
                 {
-                    Cc = line.Substring(D.Length + 1, line.Length - (D.Length + 1) - 1);
+                    Cc = line.Substring(D.Length + 1);
                     continue;
                 }
                 M += DateTime.Now.ToLongTimeString() + " - @Bcc: " + i.ToString() + Environment.NewLine;
                 D = "Bcc:";
                 if (line.Length > D.Length && line.ToLower().Substring(0, D.Length) == D.ToLower())
                 {
-                    Bcc = line.Substring(D.Length + 1, line.Length - (D.Length + 1) - 1);
+                    Bcc = line.Substring(D.Length + 1);
                     continue;
                 }
                 M += DateTime.Now.ToLongTimeString() + " - @Subject: " + i.ToString() + Environment.NewLine;
@@ -168,7 +168,7 @@ namespace Dorvero.Office.Extension.Outlook.Library
                     }
 
                     S = "image/";
-                    if (line.Substring(D.Length + 1, S.Length) == S.ToLower())
+                    if (line.Substring(D.Length + 1).StartsWith(S.ToLower(), StringComparison.Ordinal))
                     {
                         ContentMimeType = line.Substring(D.Length + 1, line.Length - D.Length - 2);
                         isAttachmentContentTypeItem = true;
