@@ -34,7 +34,7 @@ namespace Dorvero.Office.Extension.Outlook.Library
                 if (string.IsNullOrEmpty(value))
                     return;
                 int index = value.IndexOf(LogicOutlook.MailItemTag);
-                if (index >= 0 && value.Length > LogicOutlook.MailItemTag.Length + 1)
+                if (index >= 0 && value.Length > index + LogicOutlook.MailItemTag.Length + 1)
                     subject = value.Substring(index + LogicOutlook.MailItemTag.Length + 1);
                 else
                     subject = value;
@@ -52,10 +52,11 @@ namespace Dorvero.Office.Extension.Outlook.Library
                 if (string.IsNullOrEmpty(body))
                     return Subject;
                 var b = body;
-                if (b.Length >= Subject.Length && b.Substring(0, Subject.Length).Equals(Subject))
+                if (Subject.Length > 0 && b.Length >= Subject.Length && b.Substring(0, Subject.Length).Equals(Subject))
                 {
                     var subjectEndPoint = b.IndexOf("\r\n", Subject.Length);
-                    b = b.Substring(subjectEndPoint + 2);
+                    if (subjectEndPoint >= 0)
+                        b = b.Substring(subjectEndPoint + 2);
                 }
                 if (subject.Length > 24)
                     b = subject + "\r\n" + b;
