@@ -230,7 +230,8 @@ namespace Dorvero.Office.Extension.Outlook.Library
                           $"{DorveroImportance}";
 
                 byte[] data = System.Text.Encoding.ASCII.GetBytes(WrD);
-                data = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(data);
+                using (var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider())
+                    data = md5.ComputeHash(data);
                 System.Text.StringBuilder sBuilder = new System.Text.StringBuilder();
                 for (int i = 0; i < data.Length; i++)
                 {
