@@ -62,7 +62,7 @@ public class OfficeJobsTests
         Assert.True(File.Exists(Path.Combine(Map("merasav"), draft.EntryID + ".msg")));
 
         logic.VidersendEmail = true;
-        Assert.True(logic.ExportAndForwardMailItem(First(app, Outlook.OlDefaultFolders.olFolderInbox), "", "ABC", "me@firma.dk").Result);
+        Assert.True(logic.ExportAndForwardMailItem(First(app, Outlook.OlDefaultFolders.olFolderInbox), "", "ABC", "abc@firma.dk").Result);
         Assert.Equal(2, sends);
         string[] sent = Directory.GetFiles(Path.Combine(dir, "store", "Sent"));
         Assert.Equal(2, sent.Length);

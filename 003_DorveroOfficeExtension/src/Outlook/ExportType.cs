@@ -6,8 +6,8 @@ namespace Dorvero.Office.Extension.Outlook
     public enum ExportType
     {
         ExportWaitForImport = 2,
-        ExportSentMail = 6,
-        ExportIncomingMail = 7,
+        ExportIncomingMail = 6,
+        ExportSentMail = 7,
         ExportNone = 8
     }
 }

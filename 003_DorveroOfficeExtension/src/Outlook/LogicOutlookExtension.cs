@@ -591,7 +591,7 @@ namespace Dorvero.Office.Extension.Outlook
       if (outlookMailItem.Exported)
       {
         // Bring the existing form to top!
-        Form f = new Form() { TopMost = true, StartPosition = FormStartPosition.CenterScreen };
+        using Form f = new Form() { TopMost = true, StartPosition = FormStartPosition.CenterScreen };
         // The empty TopMost form is the dialog's owner, so the question appears above other
         // windows; any answer except Yes cancels filing.
         DialogResult dr = MessageBox.Show(f, this.EmneLabel + ": " +
@@ -634,10 +634,10 @@ namespace Dorvero.Office.Extension.Outlook
       {
         mailItem.Subject = subject;
       }
-      // Forwarding happens only when VidersendEmail is on, an address was given and it equals the
-      // current user's own address.
+      // Forwarding happens only when VidersendEmail is on, an address was given and it differs from
+      // the current user's own address.
       if (this.VidersendEmail && !string.IsNullOrEmpty(employeeEmailAdresse) &&
-                OutlookApp.Session.CurrentUser.AddressEntry.Address.Equals(employeeEmailAdresse))
+                !this.AddressEntry.Equals(employeeEmailAdresse))
       {
         MS_Outlook.MailItem mail = this.OutlookApp.CreateItem
                       (MS_Outlook.OlItemType.olMailItem) as MS_Outlook.MailItem;
@@ -648,12 +648,12 @@ namespace Dorvero.Office.Extension.Outlook
         mail.Recipients.Add(employeeEmailAdresse);
         mail.Send();
       }
-      // A mail found in a sent-type folder by GetFolderSentMail is filed with ExportIncomingMail;
-      // any other mail is filed with ExportSentMail.
-      int type = (int)ExportType.ExportSentMail;
+      // A mail found in a sent-type folder by GetFolderSentMail is filed with ExportSentMail;
+      // any other mail is filed with ExportIncomingMail.
+      int type = (int)ExportType.ExportIncomingMail;
       if (this.GetFolderSentMail(mailItem))
       {
-        type = (int)ExportType.ExportIncomingMail;
+        type = (int)ExportType.ExportSentMail;
       }
       return await ExportMailItem(type, mailItem, employeeInitials);
     }
@@ -721,7 +721,7 @@ namespace Dorvero.Office.Extension.Outlook
       if (outlookMailItem.Exported)
       {
         // Bring the existing form to top!
-        Form f = new Form() { TopMost = true, StartPosition = FormStartPosition.CenterScreen };
+        using Form f = new Form() { TopMost = true, StartPosition = FormStartPosition.CenterScreen };
         DialogResult dr = MessageBox.Show(f, this.EmneLabel + ": " +
               outlookMailItem.Subject + "\n" +
               this.GemSendEmailAgainLabel, this.SaveEmailLabel,
@@ -761,9 +761,9 @@ namespace Dorvero.Office.Extension.Outlook
             }
           }
           //We don't want small Jpegs..
-          if (!extraction.ToLower().Equals("jpg"))
+          if (!(extraction.ToLower().Equals("jpg") && attachment.Size < 20))
           {
-            // Every "jpg" file is skipped, and a "jpeg" file is skipped only when its Size is
+            // A "jpg" or "jpeg" file is skipped only when its Size is
             // under 20.
             if (!(extraction.ToLower().Equals("jpeg") && attachment.Size < 20))
             {
