@@ -2,7 +2,8 @@
  * Stand-in for Microsoft Word's object model (Microsoft.Office.Interop.Word): Documents.Open reads a
  * .docx into memory through DocumentFormat.OpenXml and keeps it as the text of its paragraphs, story
  * by story: the body, its text frames, and the headers and footers (whose text boxes are their
- * ShapeRange). Find searches and replaces that text (case-insensitive, formatting is not looked at);
+ * ShapeRange). Find searches and replaces that text (case-insensitive, formatting is not looked at),
+ * or leaves the range on the first match, whose Text can then be set;
  * SaveAs2 writes the document as a .docx. Only the members BrevFlet calls; Word itself is not rebuilt.
  */
 using System.Collections;
@@ -17,6 +18,7 @@ namespace Microsoft.Office.Interop.Word
 {
     public enum WdReplace { wdReplaceNone, wdReplaceOne, wdReplaceAll }
     public enum WdFindWrap { wdFindStop, wdFindContinue }
+    public enum WdSaveOptions { wdDoNotSaveChanges }
     public enum WdHeaderFooterIndex { wdHeaderFooterPrimary, wdHeaderFooterFirstPage, wdHeaderFooterEvenPages }
     public enum WdStoryType
     {
@@ -39,11 +41,9 @@ namespace Microsoft.Office.Interop.Word
         public Application()
         {
             Documents = new Documents(this);
-            Selection = new Selection(this);
         }
 
         public Documents Documents { get; }
-        public Selection Selection { get; }
         public Document ActiveDocument => Documents.Last();
 
         public void Quit(object SaveChanges = null)
@@ -66,7 +66,6 @@ namespace Microsoft.Office.Interop.Word
         {
             Document document = new Document(application, (string)FileName, ReadOnly is bool readOnly && readOnly);
             Add(document);
-            application.Selection.Collapse(document.Stories[0].Paragraphs.FirstOrDefault());
             return document;
         }
     }
@@ -188,13 +187,37 @@ namespace Microsoft.Office.Interop.Word
             this.document = document;
             this.root = root;
             StoryType = storyType;
-            Find = new Find(this, null);
+            Find = new Find(this);
         }
 
         public Application Application => document.Application;
         public WdStoryType StoryType { get; }
         public Find Find { get; }
         public Range NextStoryRange { get; internal set; }
+        /// <summary>The text of the match that Find left this range on; setting it replaces that match.</summary>
+        public string Text
+        {
+            get { return match == null ? string.Empty : Joined(match).Substring(matchAt, matchLength); }
+            set
+            {
+                if (match == null)
+                    return;
+                Splice(match, matchAt, matchLength, value ?? string.Empty);
+                matchLength = (value ?? string.Empty).Length;
+            }
+        }
+
+        private List<Text> match;
+        private int matchAt;
+        private int matchLength;
+
+        internal void Match(List<Text> paragraph, int at, int length)
+        {
+            match = paragraph;
+            matchAt = at;
+            matchLength = length;
+        }
+
         public ShapeRange ShapeRange => new ShapeRange(TextBoxes(root).Select(box => new Shape(new Range(document, box, WdStoryType.wdTextFrameStory))));
 
         /// <summary>The text pieces of each paragraph of this story; those of its text boxes belong to the boxes.</summary>
@@ -259,12 +282,10 @@ namespace Microsoft.Office.Interop.Word
     public class Find
     {
         private readonly Range range;
-        private readonly Selection selection;
 
-        internal Find(Range range, Selection selection)
+        internal Find(Range range)
         {
             this.range = range;
-            this.selection = selection;
         }
 
         public string Text { get; set; }
@@ -275,8 +296,8 @@ namespace Microsoft.Office.Interop.Word
         public void ClearFormatting() { }
 
         /// <summary>
-        /// Finds FindText (else Text). On a selection it selects the first match in the document; on a
-        /// range it replaces the first or every match by ReplaceWith (else Replacement.Text) as Replace says.
+        /// Finds FindText (else Text) in the range. It replaces the first or every match by ReplaceWith
+        /// (else Replacement.Text) as Replace says; with no replacing, the range is left on the first match.
         /// </summary>
         public bool Execute(ref object FindText, ref object MatchCase, ref object MatchWholeWord, ref object MatchWildcards,
             ref object MatchSoundsLike, ref object MatchAllWordForms, ref object Forward, ref object Wrap, ref object Format,
@@ -286,8 +307,6 @@ namespace Microsoft.Office.Interop.Word
             string find = FindText as string ?? Text;
             if (string.IsNullOrEmpty(find))
                 return false;
-            if (selection != null)
-                return selection.Select(find);
             string with = ReplaceWith as string ?? Replacement.Text ?? string.Empty;
             WdReplace mode = Replace is WdReplace replace ? replace : WdReplace.wdReplaceNone;
             bool found = false;
@@ -297,7 +316,10 @@ namespace Microsoft.Office.Interop.Word
                 {
                     found = true;
                     if (mode == WdReplace.wdReplaceNone)
+                    {
+                        range.Match(paragraph, at, find.Length);
                         return true;
+                    }
                     Range.Splice(paragraph, at, find.Length, with);
                     if (mode == WdReplace.wdReplaceOne)
                         return true;
@@ -308,57 +330,5 @@ namespace Microsoft.Office.Interop.Word
 
         internal static int Index(List<Text> paragraph, string find, int from) =>
             Range.Joined(paragraph).IndexOf(find, from, System.StringComparison.OrdinalIgnoreCase);
-    }
-
-    public class Selection
-    {
-        private readonly Application application;
-        private List<Text> paragraph;
-        private int at;
-        private int length;
-
-        internal Selection(Application application)
-        {
-            this.application = application;
-            Find = new Find(null, this);
-        }
-
-        public Find Find { get; }
-
-        /// <summary>The selected text; setting it replaces the selection, which then holds the new text.</summary>
-        public string Text
-        {
-            get { return paragraph == null ? string.Empty : Range.Joined(paragraph).Substring(at, length); }
-            set
-            {
-                if (paragraph == null)
-                    return;
-                Range.Splice(paragraph, at, length, value ?? string.Empty);
-                length = (value ?? string.Empty).Length;
-            }
-        }
-
-        internal void Collapse(List<Text> paragraph)
-        {
-            this.paragraph = paragraph;
-            at = 0;
-            length = 0;
-        }
-
-        internal bool Select(string find)
-        {
-            foreach (List<Text> candidate in application.ActiveDocument.Stories.SelectMany(s => s.Paragraphs))
-            {
-                int index = Find.Index(candidate, find, 0);
-                if (index >= 0)
-                {
-                    paragraph = candidate;
-                    at = index;
-                    length = find.Length;
-                    return true;
-                }
-            }
-            return false;
-        }
     }
 }

@@ -135,7 +135,8 @@ public class OfficeJobsTests
                 new W.SectionProperties(new W.HeaderReference { Id = main.GetIdOfPart(header) })));
         }
         string data = Path.Combine(dir, "flet.txt");
-        File.WriteAllText(data, "NAVN;DIVERSE_DOK\r\n\"Jens Hansen\";\"brev1\"\r\n");
+        // A value of 250 characters or more is put in by another path; its tag isn't in the template.
+        File.WriteAllText(data, "NAVN;DIVERSE_DOK;NOTE\r\n\"Jens Hansen\";\"brev1\";\"" + new string('x', 300) + "\"\r\n");
         new BrevFlet(template, data, Path.Combine(dir, "ud")).Run();
 
         using (WordprocessingDocument result = WordprocessingDocument.Open(Path.Combine(dir, "ud", "brev1.docx"), false))

@@ -50,10 +50,6 @@ namespace Dorvero.Office.Extension.Word
 
             string dataFileName = DataFile.Name.Split('.')[0];
             string docxFile = Path.Combine(docxPath, dataFileName + ".docx");
-            if (File.Exists(docxFile).Equals(false))
-            {
-                throw new FileNotFoundException(docxFile ?? string.Empty);
-            }
 
             int check = 0;
             string temp = dataFileName.Substring(0, 1);
@@ -64,7 +60,6 @@ namespace Dorvero.Office.Extension.Word
                 else { temp = temp.ToUpper(); }
                 docxFile = Path.Combine(_savePath.FullName, temp + dataFileName.Substring(1) + ".docx");
                 check++;
-                break;
             }
             if (File.Exists(docxFile).Equals(false))
             {
@@ -141,8 +136,8 @@ namespace Dorvero.Office.Extension.Word
             }
             finally
             {
-                if (document != null) { ((Microsoft.Office.Interop.Word._Document)document).Close(SaveChanges: true); }
-                if (application != null) { ((Microsoft.Office.Interop.Word._Application)application).Quit(SaveChanges: true); }
+                if (document != null) { ((Microsoft.Office.Interop.Word._Document)document).Close(SaveChanges: WdSaveOptions.wdDoNotSaveChanges); }
+                if (application != null) { ((Microsoft.Office.Interop.Word._Application)application).Quit(SaveChanges: WdSaveOptions.wdDoNotSaveChanges); }
             }
         }
 
@@ -190,6 +185,7 @@ namespace Dorvero.Office.Extension.Word
             catch (Exception ex)
             {
                 MessageBox.Show(ex.ToString());
+                throw;
             }
         }
 
@@ -208,7 +204,7 @@ namespace Dorvero.Office.Extension.Word
                     allLines[i] = tempStringLine + "\r" + allLines[i];
                 }
 
-                if (allLines[i][allLines[i].Length - 1] != '\"')
+                if (allLines[i].Length == 0 || allLines[i][allLines[i].Length - 1] != '\"')
                 {
                     tempStringLine = allLines[i];
                     allLines[i] = string.Empty;
@@ -221,12 +217,27 @@ namespace Dorvero.Office.Extension.Word
             string[] header = newLines[0].Split(';');
             for (int i = 1; i < newLines.Count; i++)
             {
-                string[] line = newLines[i].Split(';');
+                string[] line = SplitFields(newLines[i]);
                 for (int x = 0; x < header.Count(); x++)
                 {
-                    ReplaceWords.Add(new ReplaceWordList(header[x], line[x], (i-1)));
+                    ReplaceWords.Add(new ReplaceWordList(header[x], x < line.Length ? line[x] : string.Empty, (i-1)));
                 }
             }
+        }
+
+        private static string[] SplitFields(string line)
+        {
+            List<string> fields = new List<string>();
+            StringBuilder current = new StringBuilder();
+            bool inQuotes = false;
+            foreach (char c in line)
+            {
+                if (c == '\"') { inQuotes = !inQuotes; }
+                if (c == ';' && !inQuotes) { fields.Add(current.ToString()); current.Clear(); }
+                else { current.Append(c); }
+            }
+            fields.Add(current.ToString());
+            return fields.ToArray();
         }
        
         private static void SearchAndReplaceInStory(Microsoft.Office.Interop.Word.Range rngStory, object findMe, object replaceMe)
@@ -245,13 +256,15 @@ namespace Dorvero.Office.Extension.Word
             }
             else
             {
-                rngStory.Application.Selection.Find.ClearFormatting();
-                rngStory.Application.Selection.Find.Text = (string)findMe;
-                rngStory.Application.Selection.Find.Replacement.ClearFormatting();
+                rngStory.Find.ClearFormatting();
+                rngStory.Find.Text = (string)findMe;
+                rngStory.Find.Replacement.ClearFormatting();
 
-                rngStory.Application.Selection.Find.Wrap = WdFindWrap.wdFindContinue;
-                rngStory.Application.Selection.Find.Execute(ref findMe, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-                rngStory.Application.Selection.Text = (string)replaceMe;
+                rngStory.Find.Wrap = WdFindWrap.wdFindStop;
+                if (rngStory.Find.Execute(ref findMe, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing))
+                {
+                    rngStory.Text = (string)replaceMe;
+                }
             }
         }
 
@@ -282,7 +295,11 @@ namespace Dorvero.Office.Extension.Word
                                 {
                                     foreach (Microsoft.Office.Interop.Word.Shape shape in rng.ShapeRange)
                                     {
-                                        if (shape.TextFrame.HasText != 0) { SearchAndReplaceInStory(shape.TextFrame.TextRange, findText, replaceText); }
+                                        try
+                                        {
+                                            if (shape.TextFrame.HasText != 0) { SearchAndReplaceInStory(shape.TextFrame.TextRange, findText, replaceText); }
+                                        }
+                                        catch { }
                                     }
                                 }
                                 break;
