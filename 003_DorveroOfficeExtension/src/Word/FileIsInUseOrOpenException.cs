@@ -17,9 +17,9 @@ namespace Dorvero.Office.Extension.Word
         }
 
         /// <summary>
-        /// Stores e only in the field, so Message and InnerException keep Exception's defaults.
+        /// Passes e's message and e itself to Exception as Message and InnerException, and keeps e in the field.
         /// </summary>
-        public FileIsInUseOrOpenException(Exception e)
+        public FileIsInUseOrOpenException(Exception e) : base(e != null ? e.Message : null, e)
         {
             this.e = e;
         }
