@@ -38,7 +38,8 @@ namespace Dorvero.Office.Extension.Word.Library
             get
             {
                 if (Count <= 0) { return null; }
-                return Find(x => x.From.Equals("[DIVERSE_DOK]")).To;
+                var item = Find(x => x.From.Equals("[DIVERSE_DOK]"));
+                return item == null ? null : item.To;
             }
         }
     }
