@@ -113,6 +113,8 @@ namespace Dorvero.Outlook.Synkronisering
             catch (MivaTraException ex)
             {
                 Log.Message(string.Concat("DorveroException(", ex.Message, ")"));
+                ConfigLogic.ThreadRuning = false;
+                SocketLogic.Close();
                 return;
             }
             await Task.Run(() => {
@@ -169,7 +171,7 @@ namespace Dorvero.Outlook.Synkronisering
                                     cmp = 1;
                                 if (item.UpdateKey.Equals(dorveroItem.OutlookUpdateKey) )
                                     cmp = 0;
-                                if (!item.UpdateKey.Equals(dorveroItem.OutlookUpdateKey) && dorveroItem.OutlookUpdateKey != string.Empty)
+                                if (!item.UpdateKey.Equals(dorveroItem.OutlookUpdateKey) && !string.IsNullOrEmpty(dorveroItem.OutlookUpdateKey))
                                     cmp = -1;
                             }
                             if (ConfigLogic.ProfileConfig.SlaveStatus || !dorveroItem.Permission)
@@ -316,6 +318,7 @@ namespace Dorvero.Outlook.Synkronisering
                             item.Skip = true;
                             continue;
                         }
+                        continue;
                     }
                     CreateOutlookItem(item, true);
                 }
