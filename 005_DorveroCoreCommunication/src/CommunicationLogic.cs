@@ -45,6 +45,8 @@ namespace Dorvero.Core.Communication
         /// </summary>
         private static CommunicationLogic instance = null;
 
+        private static readonly object instanceSyncRoot = new object();
+
         /// <summary>
         /// Creates the shared instance on the first call and returns that same instance afterwards;
         /// the public constructor still allows separate instances, each with its own socket and
@@ -52,8 +54,11 @@ namespace Dorvero.Core.Communication
         /// </summary>
         public static CommunicationLogic GetInstance()
         {
-            if (instance == null)
-                instance = new CommunicationLogic();
+            lock (instanceSyncRoot)
+            {
+                if (instance == null)
+                    instance = new CommunicationLogic();
+            }
 
             return instance;
         }
@@ -197,7 +202,7 @@ namespace Dorvero.Core.Communication
             var error = String.Format("Communication.Socket.ReConnect {0}:{1}", hostname, port);
             DebugLog.Message(error);
 
-            Close();
+            Close(true);
             return Connect(hostname, port);
         }
 
@@ -288,20 +293,28 @@ namespace Dorvero.Core.Communication
                         // Peeks at the six-byte header without consuming it, checking up to about
                         // ten more times with 10 ms pauses; a header that still does not parse
                         // returns an empty array, and a header of 0 ends the wait with a
-                        // zero-length read. A SocketException from the peek retries at once
-                        // without counting down.
+                        // zero-length read. A SocketException from the peek counts down the
+                        // same way.
                         var returnvalue = -1;
+                        var header = new byte[6];
                         while (returnvalue < 0)
                         {
                             try
                             {
-                                CurrentTcpClient.Client.Receive(tmp, 6, SocketFlags.Peek);
+                                CurrentTcpClient.Client.Receive(header, 6, SocketFlags.Peek);
                             }
                             catch (SocketException)
                             {
+                                if (longWait <= 0)
+                                {
+                                    return new byte[0];
+                                }
+
+                                Thread.Sleep(10);
+                                longWait--;
                                 continue;
                             }
-                            returnvalue = GetReceiveSize(tmp);
+                            returnvalue = GetReceiveSize(header);
                             if (returnvalue > 0)
                             {
                                 break;
