@@ -81,9 +81,10 @@ namespace Dorvero.Core.Communication
 
         public void Remove(string guid)
         {
-            if (Aktiv == null)
+            DorveroCookie item = Find(x => x.Guid.Equals(guid));
+            if (item == null)
                 return;
-            Remove(Aktiv);
+            Remove(item);
         }
 
     }
