@@ -47,7 +47,7 @@ namespace Config.Settings
         [Browsable(true)]
         [Description("Size")]
         [Category("Size Settings")]
-        [DefaultValue(.9)]
+        [DefaultValue(0.9652)]
         public double WidthFactor
         {
             get
@@ -63,7 +63,7 @@ namespace Config.Settings
         [Browsable(true)]
         [Description("Size")]
         [Category("Size Settings")]
-        [DefaultValue(.8)]
+        [DefaultValue(0.8208)]
         public double HeightFactor
         {
             get
