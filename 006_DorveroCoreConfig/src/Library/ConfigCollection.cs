@@ -37,7 +37,7 @@ namespace Dorvero.Core.Config.Library
     if (line[0] == '#') { continue; }
 
     // skip comments
-    if (line[0] == '/' && line[1] == '/') { continue; }
+    if (line.Length > 1 && line[0] == '/' && line[1] == '/') { continue; }
 
     // get the group
     if (line[0] == '[' && line[line.Length - 1] == ']')
