@@ -60,7 +60,7 @@ namespace Dorvero.Core.Config
 
         public string ImageFolder => server.Count > 1 ? server[1].Path : null;
 
-        public string IniFile => Path.Combine(Folder.DefaultPath.FullName, "ini.xml");
+        public string IniFile => System.IO.Path.Combine(Folder.DefaultPath.FullName, "ini.xml");
 
         public string WorkingFile => System.IO.Path.Combine(WorkingDirectory, "metoolbar.xml");
 
@@ -242,20 +242,26 @@ namespace Dorvero.Core.Config
             {
                 ProfileConfig.DorveroUsername = UserConfig == null ? string.Empty : UserConfig.DorveroUsername;
                 ProfileConfig.DorveroPassword = UserConfig == null ? string.Empty : Cryption.Encrypt(UserConfig.DorveroPassword);
-                ProfileConfig.LogSwitch = UserConfig.LogSwitch;
-                ProfileConfig.SlaveStatus = UserConfig.SlaveStatus;
-                ProfileConfig.SyncAtStartUp = UserConfig.SyncAtStartUp;
-                ProfileConfig.SyncInterval = UserConfig.SyncInterval;
+                if (UserConfig != null)
+                {
+                    ProfileConfig.LogSwitch = UserConfig.LogSwitch;
+                    ProfileConfig.SlaveStatus = UserConfig.SlaveStatus;
+                    ProfileConfig.SyncAtStartUp = UserConfig.SyncAtStartUp;
+                    ProfileConfig.SyncInterval = UserConfig.SyncInterval;
+                }
                 ProfileConfig.Save(ProfileConfigFile);
 
-                UserConfig.DorveroUsername = string.Empty;
-                UserConfig.DorveroPassword = string.Empty;
-                UserConfig.LogSwitch = false;
-                UserConfig.SlaveStatus = false;
-                UserConfig.SyncAtStartUp = false;
-                UserConfig.SyncInterval = -1;
+                if (UserConfig != null)
+                {
+                    UserConfig.DorveroUsername = string.Empty;
+                    UserConfig.DorveroPassword = string.Empty;
+                    UserConfig.LogSwitch = false;
+                    UserConfig.SlaveStatus = false;
+                    UserConfig.SyncAtStartUp = false;
+                    UserConfig.SyncInterval = -1;
 
-                UserConfig.Save(UserSettingsFile);
+                    UserConfig.Save(UserSettingsFile);
+                }
             }
 
             ProfileConfig = ProfileConfig.Load(ProfileConfigFile);
