@@ -65,7 +65,7 @@ namespace Dorvero.Core.Config
 
                 try
                 {
-                    def = Functions.GetIntValue(list[1], 0);
+                    def = list.Length > 1 ? Functions.GetIntValue(list[1], 0) : 0;
                 }
                 finally
                 {
