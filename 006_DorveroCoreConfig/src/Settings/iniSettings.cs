@@ -45,6 +45,7 @@ namespace Dorvero.Core.Config.Settings
             }
             catch (System.Exception)
             {
+                throw;
             }
         }
     }
