@@ -346,8 +346,8 @@ namespace Dorvero.Core.Config.Settings
         {
             XmlSerializer serializer = new XmlSerializer(typeof(pwdSettings));
 
-            // Write and serialisation errors are swallowed, so a failed save is invisible to the
-            // caller. The file may also be left truncated.
+            // Write and serialisation errors are passed on to the caller. The file may still be
+            // left truncated.
             try
             {
                 using (StreamWriter writer = new StreamWriter(filename))
@@ -356,7 +356,7 @@ namespace Dorvero.Core.Config.Settings
                 }
             }
             catch (Exception)
-            { }
+            { throw; }
         }
     }
 }
