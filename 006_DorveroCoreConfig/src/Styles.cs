@@ -232,7 +232,7 @@ namespace Dorvero.Core.Config
         {
             int A = c1.A;
             int R = (int)(c1.R * factor);
-            if (R > 255) R = (int)(c1.R * 2 - factor);
+            if (R > 255) R = (int)(c1.R * (2 - factor));
             if (R > 255) R = 255;
 
             int G = (int)(c1.G * factor);
@@ -240,7 +240,7 @@ namespace Dorvero.Core.Config
             if (G > 255) G = 255;
 
             int B = (int)(c1.B * factor);
-            if (B > 255) B = (int)(c1.B * 2 - factor);
+            if (B > 255) B = (int)(c1.B * (2 - factor));
             if (B > 255) B = 255;
 
             return Color.FromArgb(A, R, G, B);
