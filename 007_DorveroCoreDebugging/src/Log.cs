@@ -25,14 +25,18 @@ namespace Dorvero.Core.Debugging
         private DirectoryInfo _logDirectory;
 
         private static Log instance;
+        private static readonly object instanceSyncRoot = new object();
 
         public static Log GetInstance()
         {
-            if (instance == null)
+            lock (instanceSyncRoot)
             {
-                instance = new Log("Debugging.ini");
+                if (instance == null)
+                {
+                    instance = new Log("Debugging.ini");
+                }
+                return instance;
             }
-            return instance;
         }
 
         /// <summary>
@@ -41,11 +45,14 @@ namespace Dorvero.Core.Debugging
         /// </summary>
         public static Log GetInstance(string outputFileName)
         {
-            if (instance == null)
+            lock (instanceSyncRoot)
             {
-                instance = new Log(outputFileName);
+                if (instance == null)
+                {
+                    instance = new Log(outputFileName);
+                }
+                return instance;
             }
-            return instance;
         }
 
         public Log(string outputFileName)
@@ -228,6 +235,11 @@ namespace Dorvero.Core.Debugging
                                 //Check the end of message
                                 if (buffer[index] == 0 || index == indexLimit - 1)
                                 {
+                                    if (buffer[index] != 0)
+                                    {
+                                        item[i] = buffer[index];
+                                        i++;
+                                    }
                                     if (messageType == MessageType.Receive)
                                     {
                                         // Received lines get a three-digit running number, e.g.
