@@ -45,9 +45,9 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
         /// <returns></returns>
         public string ToString()
         {
-            // Tab-separated; the duration shows only Hours and Minutes, so whole days in TidUsed
-            // are dropped.
-            return Signer + "\t" + Start.ToString("dd.MM.yyyy HH:mm") + "\t" + End.ToString("dd.MM.yyyy HH:mm") + "\t" + String.Format("{0:D2}:{1:D2}\t{2}\t{3}", TidUsed.Hours, TidUsed.Minutes, Siot, Body);
+            // Tab-separated; the duration shows total hours and minutes, so whole days in TidUsed
+            // are counted as hours.
+            return Signer + "\t" + Start.ToString("dd.MM.yyyy HH:mm") + "\t" + End.ToString("dd.MM.yyyy HH:mm") + "\t" + String.Format("{0:D2}:{1:D2}\t{2}\t{3}", (int)TidUsed.TotalHours, TidUsed.Minutes, Siot, Body);
         }
     }
     /// <summary>
