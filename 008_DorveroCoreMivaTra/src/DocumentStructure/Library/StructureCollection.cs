@@ -133,8 +133,11 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
                 Add(new StructureItem(entryId));
                 return;
             }
-            // FejlGrund, MeetingMembers and SignInAndOuts are appended to and never cleared here,
-            // so a repeated update adds the rows again on top of the earlier ones.
+            // FejlGrund, MeetingMembers and SignInAndOuts are cleared first, so a repeated update
+            // replaces the earlier rows instead of adding to them.
+            item.FejlGrund.Clear();
+            item.MeetingMembers.Clear();
+            item.SignInAndOuts.Clear();
             GetData(item);
             GetSignInOut(item, 1);
             GetMeeting(item, 1);
