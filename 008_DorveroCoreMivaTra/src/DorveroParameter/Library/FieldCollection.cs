@@ -108,10 +108,9 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
                         retval += PrimaryField.StringBreaker;
                     retval += this[item.Index].Value;
                 }
-                // Drops one trailing separator when the final linked value ended with it. Last()
-                // throws on an empty result, which happens when every linked value is empty and
-                // there is a single link.
-                if (retval.Last().Equals(PrimaryField.StringBreaker))
+                // Drops one trailing separator when the final linked value ended with it. An empty
+                // result, from a single link with an empty value, is returned as is.
+                if (retval.Length > 0 && retval.Last().Equals(PrimaryField.StringBreaker))
                     retval = retval.Substring(0, retval.Length - 1);
                 return retval;
             }
