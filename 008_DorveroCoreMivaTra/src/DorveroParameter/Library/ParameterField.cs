@@ -211,7 +211,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
                                                     Y - Owner.Fields.First().Y);
 
         /// <summary>
-        /// Computed once and cached. A field longer than the visible width spans ceil(length / work
+        /// Computed once per parse and cached. A field longer than the visible width spans ceil(length / work
         /// width) rows and ends at the last column. E.g. length 200, width 80 gives 3 rows. The
         /// right edge is pulled in one when it hits the width.
         /// </summary>
@@ -282,7 +282,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
                     retval = Owner.Fields[KeyField].Value + StringBreaker;
                 foreach (pLink link in links)
                 {
-                    if (string.IsNullOrEmpty(Owner.Fields[link.Index].Value) && links.Last().Equals(links))
+                    if (string.IsNullOrEmpty(Owner.Fields[link.Index].Value) && links.Last().Equals(link))
                     {
                         //do nothing
                         break;
@@ -304,7 +304,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
                 string retval = string.Empty;
                 foreach (pLink link in links)
                 {
-                    if (string.IsNullOrEmpty(Owner.Fields[link.Index].LoadValue) && links.Last().Equals(links))
+                    if (string.IsNullOrEmpty(Owner.Fields[link.Index].LoadValue) && links.Last().Equals(link))
                     {
                         //do nothing
                         break;
@@ -381,6 +381,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         {
             if (links.Count > 0)
                 links.Clear();
+            _end = Point.Empty;
             A = string.Empty;
             D = string.Empty;
             E = string.Empty;
