@@ -59,12 +59,12 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             }
         }
         /// <summary>
-        /// The guard only rejects ids above FieldCount, which is the shortest row's length. An id
-        /// equal to FieldCount, or a negative id, still indexes out of range.
+        /// The guard rejects ids above FieldCount, which is the shortest row's length. A negative id,
+        /// or an id past this row's own fields, also returns empty text.
         /// </summary>
         public string GetFieldValue(int id)
         {
-            if (Owner.FieldCount < id)
+            if (id < 0 || Owner.FieldCount < id || id >= _felts.Length)
                 return string.Empty;
             return _felts[id].TrimEnd();
         }
