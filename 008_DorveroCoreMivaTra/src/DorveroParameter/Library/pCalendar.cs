@@ -36,8 +36,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         }
         public string BaseLine => _item;
         /// <summary>
-        /// Requires at least 11 fields, but End reads index 11 and so needs 12. A line with exactly
-        /// 11 fields passes Valid and End still throws.
+        /// Requires at least 12 fields, since End reads index 11.
         /// </summary>
         public bool Valid
         {
@@ -45,7 +44,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             { 
                 if (String.IsNullOrEmpty(_item))
                     return false;
-                if (Items.Count() < 11)
+                if (Items.Count() < 12)
                     return false;
                 return true;
             }
