@@ -108,6 +108,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             // Without AMEND, an existing target is simply deleted before the move.
             if (System.IO.File.Exists(OutPutFile.FullName) && FsrMessage != "AMEND")
             {
+                IO.RemoveFileAttributes(OutPutFile.FullName, FileAttributes.ReadOnly);
                 System.IO.File.Delete(OutPutFile.FullName);
             }
             if (System.IO.File.Exists(OutPutFile.FullName) && FsrMessage == "AMEND")
