@@ -368,9 +368,8 @@ namespace Dorvero.Core.MivaTra.DorveroParameter
                     // Fields throws here first.
                     string primKey = (AktivUnit.Fields.PrimaryField.G != 13 ? (AktivUnit.Fields.PrimaryKey) : (AktivUnit.Fields.PrimaryKeyAsPasswordProtected));
 
-                    // Fields[2] is read below, so the guard needs a count of at least three; a
-                    // count of exactly two passes it and throws.
-                    if (AktivUnit.Fields == null || AktivUnit.Fields.Count < 2) return primKey;
+                    // Fields[2] is read below, so the guard needs a count of at least three.
+                    if (AktivUnit.Fields == null || AktivUnit.Fields.Count < 3) return primKey;
 
                     return AktivUnit.Fields[2].Value.TrimEnd() + ": " + primKey;
                 }
