@@ -571,6 +571,8 @@ namespace Dorvero.Core.MivaTra.FileServer
             }
 
             byte[] sendData = IO.ReadAllBytes(file.FullName);
+            if (sendData.Length == 0)
+                sendData = new byte[1];
 
             try
             {
@@ -651,24 +653,27 @@ namespace Dorvero.Core.MivaTra.FileServer
 
             this.LogMessage(DebuggingMode.Small, Functions.GetFormatString("ChangeServer {0}:{1} {2}", newHost.Hostname, newHost.FileServerPort, userId));
 
-            if (this.HostServer != null)
-                this.CloseSocket();
+            lock (this.timerSyncRoot)
+            {
+                if (this.HostServer != null)
+                    this.CloseSocket();
 
-            try
-            {
-                this.OpenSocket(newHost, userId);
-                this.Login();
-                this.Languages.Update(languages);
-            }
-            catch (FileServerException e)
-            {
-                this.SetState(FileServerState.NoConnection);
-                this.LogMessage(DebuggingMode.Error, "ChangeServer " + e.Message);
-            }
-            catch (NoConnectionException e)
-            {
-                this.SetState(FileServerState.NoConnection);
-                this.LogMessage(DebuggingMode.Error, "ChangeServer " + e.Message);
+                try
+                {
+                    this.OpenSocket(newHost, userId);
+                    this.Login();
+                    this.Languages.Update(languages);
+                }
+                catch (FileServerException e)
+                {
+                    this.SetState(FileServerState.NoConnection);
+                    this.LogMessage(DebuggingMode.Error, "ChangeServer " + e.Message);
+                }
+                catch (NoConnectionException e)
+                {
+                    this.SetState(FileServerState.NoConnection);
+                    this.LogMessage(DebuggingMode.Error, "ChangeServer " + e.Message);
+                }
             }
         }
 
@@ -873,7 +878,7 @@ namespace Dorvero.Core.MivaTra.FileServer
         {
             lock (this.timerSyncRoot)
             {
-                if (this.State != FileServerState.Idle)
+                if (this.State != FileServerState.Idle && this.State != FileServerState.NoConnection)
                     return;
                 if (this.HostServer is null || this.SendKeepUpdate.Equals(false))
                     return;
@@ -1003,7 +1008,8 @@ namespace Dorvero.Core.MivaTra.FileServer
                 return;
 
             byte[] buf = new byte[file.Size];
-            this.Receive(buf, 0, buf.Length, 10000);
+            if (this.Receive(buf, 0, buf.Length, 10000) != 0)
+                return;
 
             file.FileData = buf;
 
