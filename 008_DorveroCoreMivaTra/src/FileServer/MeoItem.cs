@@ -283,7 +283,7 @@ namespace Dorvero.Core.MivaTra.FileServer
             {
                 // A failed move leaves the attached file in place, and returning false lets the
                 // caller try again later.
-                AttachedFile.MoveTo(updateFileName);
+                if (!File.Exists(updateFileName)) AttachedFile.MoveTo(updateFileName);
                 UpdateFile = new FileInfo(updateFileName);
             }
             catch (Exception)
@@ -335,7 +335,7 @@ namespace Dorvero.Core.MivaTra.FileServer
                 length = Subject.Length;
             // lastDigit is 0 when nothing was cut or when the cut text is all digits; the plain
             // cut result is then returned.
-            return lastDigit == 0 ? subject.Substring(0, length) : subject.Substring(0, lastDigit);
+            return lastDigit == 0 ? subject.Substring(0, length) : subject.Substring(0, lastDigit + 1);
         }
 
         /// <summary>
@@ -359,10 +359,10 @@ namespace Dorvero.Core.MivaTra.FileServer
         {
             if (Lines.Length < MailBodyLineId) return string.Empty;
             string bodyText = Body;
-            // A body shorter than the limit is returned whole; a longer one is cut so that, with
+            // A body no longer than the limit is returned whole; a longer one is cut so that, with
             // "<more>" added, it is exactly internalLength long. internalLength must be at least
             // 6, or Substring throws.
-            if (bodyText.Length < internalLength) return bodyText;
+            if (bodyText.Length <= internalLength) return bodyText;
             const string MEDIUM_STRING = "<more>";
             return bodyText.Substring(0, internalLength - MEDIUM_STRING.Length) + MEDIUM_STRING;
         }
@@ -402,7 +402,8 @@ namespace Dorvero.Core.MivaTra.FileServer
             i++;
             int i1_ = adresse.IndexOf('>', i);
             if (i1_ < 0) i1_ = adresse.IndexOf(')', i);
-            // Assumes a closing '>' or ')'; without one, i1_ is -1 and Substring throws.
+            // Without a closing '>' or ')', the whole string is trimmed.
+            if (i1_ < 0) return TrimEmailAdresse(adresse);
             string adr = adresse.Substring(i, i1_ - i);
             int i2 = adr.IndexOf('@', 0);
             if (i2 >= 0) return TrimEmailAdresse(adr);
