@@ -119,7 +119,7 @@ namespace Dorvero.Core.MivaTra.GreenPage
                     int ifieldIndex = Functions.GetIntValue(SettingsForm.Fields[c[1] + (int)i].Value, 0);
                     // Stored targets are 1-based; e.g. a stored 3 selects Items[2].
                     if (ifieldIndex >= 0) ifieldIndex -= 1;
-                    if (Items[ifieldIndex].SelectedOption != null) Items[ifieldIndex].SelectedOption.Amount = SettingsForm.Fields[c[2] + (int)i].Value;
+                    if (ifieldIndex >= 0 && ifieldIndex < Items.Count && Items[ifieldIndex].SelectedOption != null) Items[ifieldIndex].SelectedOption.Amount = SettingsForm.Fields[c[2] + (int)i].Value;
                 }
                 //default text
                 if (!string.IsNullOrEmpty(SettingsForm.Fields[c[3] + (int)i].Value))
@@ -131,9 +131,9 @@ namespace Dorvero.Core.MivaTra.GreenPage
                 //amount unit
                 if (!string.IsNullOrEmpty(SettingsForm.Fields[c[1] + (int)i].Value))
                 {
-                    int ifieldIndex = Functions.GetIntValue(SettingsForm.Fields[c[2] + (int)i].Value, 0);
+                    int ifieldIndex = Functions.GetIntValue(SettingsForm.Fields[c[1] + (int)i].Value, 0);
                     if (ifieldIndex >= 0) ifieldIndex -= 1;
-                    if (Items[ifieldIndex].SelectedOption != null) Items[ifieldIndex].SelectedOption.EnhedValue = SettingsForm.Fields[c[2] + (int)i].Value;
+                    if (ifieldIndex >= 0 && ifieldIndex < Items.Count && Items[ifieldIndex].SelectedOption != null) Items[ifieldIndex].SelectedOption.EnhedValue = SettingsForm.Fields[c[2] + (int)i].Value;
                 }
             }
         }
@@ -161,7 +161,7 @@ namespace Dorvero.Core.MivaTra.GreenPage
                     foreach (GreenPageOptionItem option in item.Options)
                     {
                         if (i >= text.Length) break;
-                        if (text.Substring(i, option.Input.Length) == option.Input)
+                        if (text.Length - i >= option.Input.Length && text.Substring(i, option.Input.Length) == option.Input)
                         {
                             item.SelectedOption = option;
                             i += option.Input.Length;
