@@ -142,7 +142,7 @@ namespace Dorvero.Core.MivaTra.Library
         }
         /// <summary>
         /// Exact match on Description. No match makes .Code throw NullReferenceException, which the
-        /// catch below does not handle.
+        /// catch below turns into a MivaTraException.
         /// </summary>
         public string GetCategorieCodeByName(string categorieName)
         {
@@ -151,7 +151,7 @@ namespace Dorvero.Core.MivaTra.Library
             {
                 code = Find(x => x.Description.Equals(categorieName)).Code;
             }
-            catch (ArgumentNullException e)
+            catch (Exception e) when (e is ArgumentNullException || e is NullReferenceException)
             {
                 throw new MivaTraException($"DocumentType {categorieName} Not Fount", e);
             }
