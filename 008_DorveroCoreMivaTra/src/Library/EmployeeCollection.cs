@@ -77,13 +77,13 @@ namespace Dorvero.Core.MivaTra.Library
         public int TotalCount { get; set; }
 
         /// <summary>
-        /// Compares against Checked (which includes Aktiv), so calling it on an inactive employee
-        /// still sets the flag.
+        /// Compares against Checked (which includes Aktiv) only for active employees, so calling it
+        /// on an inactive employee always updates the flag.
         /// </summary>
         public void SetChecked(string initials, bool state)
         {
             var employee = Get(initials);
-            if (employee == null || employee.Checked.Equals(state))
+            if (employee == null || (employee.Aktiv && employee.Checked.Equals(state)))
                 return;
             
             employee.SetChecked(state);
@@ -208,9 +208,9 @@ namespace Dorvero.Core.MivaTra.Library
             {
                 if (employee == dorveroParameter.EmployeeItems[0])
                     continue;
-                // Each add runs on a pool thread without waiting, so this returns before the
-                // employees are present and adds can run at the same time.
-                GetAndAddEmployee(employee.Initials);
+                // Each add runs in turn on the calling thread, so the employees are present
+                // when this returns.
+                Add(employee.Initials);
             }
         }
 
