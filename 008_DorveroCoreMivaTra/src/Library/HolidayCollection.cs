@@ -36,7 +36,7 @@ namespace Dorvero.Core.MivaTra.Library {
         public Holiday ByDate(DateTime date) {
             // Compares whole days on the argument side, so a time of day on date does not matter;
             // the first holiday whose range contains the day wins.
-            return Find(holiday => holiday.StartDate <= date.Date && holiday.EndDate >= date.Date);
+            return Find(holiday => holiday.StartDate.Date <= date.Date && holiday.EndDate >= date.Date);
         }
 
         /// <summary>
