@@ -45,7 +45,7 @@ namespace Dorvero.Core.MivaTra.Library {
             get { return FindAll(x => string.IsNullOrWhiteSpace(x.Tran) == false && x.C >= '!'); }
         }
         public bool TranLocated(string tran) {
-            ParameterMenuItem item = Find(x => x.Tran.Equals(tran));
+            ParameterMenuItem item = Find(x => x.Tran != null && x.Tran.Equals(tran));
             if (item != null) { return true; }
             return false;
         }
@@ -118,7 +118,7 @@ namespace Dorvero.Core.MivaTra.Library {
         }
         public ParameterMenuItem BaseMenuItem(string tran, string title) {
             // Tran is compared case-insensitively; with no match and no title the result is null.
-            ParameterMenuItem result = Find(x => x.Tran.ToUpper().Equals(tran.ToUpper()));
+            ParameterMenuItem result = Find(x => x.Tran != null && x.Tran.ToUpper().Equals(tran.ToUpper()));
             if (result != null || string.IsNullOrEmpty(title)) { return result; }
             // The generated entry is returned but not added to this collection.
             result = new ParameterMenuItem {
