@@ -506,8 +506,8 @@ namespace Dorvero.Core.MivaTra
                 compose.Field.Add(new Field(3000 + (48 * i), 48, 48, 0, string.Empty));
             }
 
-            // These four blocks start at 3528, which is not where UpdateUserSettings writes its
-            // auto-log blocks (3480 onward).
+            // These four blocks start at 3528, where UpdateUserSettings writes its auto-log
+            // blocks.
             for (i = 0; i < 4; i++)
             {
                 compose.Field.Add(new Field(3528 + (48 * i), 48, 48, 0, string.Empty));
@@ -569,8 +569,8 @@ namespace Dorvero.Core.MivaTra
                 Header = new Header("/put =", 0, "1,7," + KeyAccount.KeyUserName)
             };
             compose.Field.Add(new Field(6, 24, 24, 0, KeyAccount.KeyUserName));
-            // The 10 alt-menu slots and the 4 auto-log slots occupy one run of 48-byte blocks:
-            // 3000, 3048, … 3432 for alt menus, then 3480 … 3624 for auto log.
+            // The 10 alt-menu slots and the 4 auto-log slots occupy 48-byte blocks:
+            // 3000, 3048, … 3432 for alt menus, then 3528 … 3672 for auto log.
             int adresse = 3000;
             var length = 48;
             var xBlock = 48;
@@ -586,6 +586,7 @@ namespace Dorvero.Core.MivaTra
                 adresse += xBlock;
             }
 
+            adresse = 3528;
             for (int index = 0; index < 4; index++)
             {
                 string dorveroValue = string.Empty;
