@@ -326,15 +326,15 @@ namespace Dorvero.Core.MivaTra.SqlCreater.Library
         {
             for (Int32 i = 0; i < this.Count; i++)
             {
-                // Throws when a filter has no lines.
-                FilterLine last = this[i].FilterLines.Last();
+                // Null when a filter has no lines.
+                FilterLine last = this[i].FilterLines.LastOrDefault();
 
                 // ==> Skip if are empty
-                if (String.IsNullOrEmpty(last.FromValue) && String.IsNullOrEmpty(last.ToValue)) continue;
+                if (last != null && String.IsNullOrEmpty(last.FromValue) && String.IsNullOrEmpty(last.ToValue)) continue;
 
                 FilterLine item = new FilterLine(this[i]);
 
-                // Only filters whose last line holds a value get a new blank line, subject to the
+                // Only filters with no lines or whose last line holds a value get a new blank line, subject to the
                 // limit.
                 if (!this.IsRoom) throw new ItemLimitException(item.ToString());
 
