@@ -208,8 +208,8 @@ namespace Dorvero.Core.MivaTra.SqlCreater.Library
         /// <param name="item"></param>
         public new void Remove(FilterLine item)
         {
-            base.Remove(item);
-            this.OnItemRemoved(item);
+            if (base.Remove(item))
+                this.OnItemRemoved(item);
         }
 
 
