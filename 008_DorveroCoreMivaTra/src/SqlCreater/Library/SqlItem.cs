@@ -123,9 +123,9 @@ namespace Dorvero.Core.MivaTra.SqlCreater.Library
         {
             get
             {
-                // Throws when EditCodeA is empty, which is the case for lines shorter than 123
+                // Returns false when EditCodeA is empty, which is the case for lines shorter than 123
                 // characters. Only lowercase 'd' is accepted; lowercase 'u' is not.
-                return (this.EditCodeA[0] == 'D' || this.EditCodeA[0] == 'd') || this.EditCodeA[0] == 'U';
+                return !string.IsNullOrEmpty(this.EditCodeA) && ((this.EditCodeA[0] == 'D' || this.EditCodeA[0] == 'd') || this.EditCodeA[0] == 'U');
             }
         }
         /// <summary>
