@@ -231,8 +231,8 @@ namespace Dorvero.Core.Session
                 // The alternate search prefixes the value with '='.
                 if (altSeatch) seatch = '=' + field.DorveroValue;
                 // Walks back to the nearest earlier non-button field and uses its value as the
-                // reset map. The loop stops before index 0, so the first field is never used.
-                for (int i = parameter.AktivUnit.Fields.IndexOf(field) - 1; i > 0; i--)
+                // reset map. The loop also checks index 0, so the first field can be used.
+                for (int i = parameter.AktivUnit.Fields.IndexOf(field) - 1; i >= 0; i--)
                 {
                     if (parameter.AktivUnit.Fields[i].Type == ParameterFieldType.Button)
                         continue;
