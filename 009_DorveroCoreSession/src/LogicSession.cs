@@ -90,10 +90,10 @@ namespace Dorvero.Core.Session
         }
 
         /// <summary>
-        /// This throws if Prioritys has never been read, because _prioritys stays null until the
+        /// This is null if Prioritys has never been read, because _prioritys stays null until the
         /// getter runs. It is null after a remove or close.
         /// </summary>
-        public Priority Priority => _prioritys.Aktiv;
+        public Priority Priority => _prioritys?.Aktiv;
 
         public LogicSession()
         {
