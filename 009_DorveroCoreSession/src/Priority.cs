@@ -275,9 +275,8 @@ namespace Dorvero.Core.Session
 
             if (responseParameter.HasError)
             {
-                // This uses the active session's command object, which is not necessarily this
-                // session's.
-                editParameter = SessionLogic.Priority.Command.QuickTran("NG01", item.EntryId);
+                // This uses this session's command object.
+                editParameter = Command.QuickTran("NG01", item.EntryId);
 
                 throw new ParameterErrorException(responseParameter.FirstErrorMessage , editParameter);
             }
