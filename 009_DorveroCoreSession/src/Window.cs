@@ -30,6 +30,7 @@ namespace Dorvero.Core.Session
         private Config.Library.Point _focusId;
         private WindowState _state;
         private bool _dirtyState;
+        private readonly object _dirtyLock = new object();
         #endregion        
         #region IniT
         public Window(Priority priority, LogicDorveroParameter parameter)
@@ -90,6 +91,7 @@ namespace Dorvero.Core.Session
         #endregion
         #region Helper
 
+        [NonSerialized]
         System.Timers.Timer changeTimer = null;
         /// <summary>
         /// Created lazily on first access; the constructor's Start call is what creates and runs
@@ -262,10 +264,14 @@ namespace Dorvero.Core.Session
         {
             // Raises only on a transition, so a unit that stays dirty produces one event, not one
             // per tick.
-            if (_dirtyState != IsDirty)
+            lock (_dirtyLock)
             {
-                _dirtyState = IsDirty;
-                OnWindowDirtyStateChange(IsDirty);
+                bool dirty = IsDirty;
+                if (_dirtyState != dirty)
+                {
+                    _dirtyState = dirty;
+                    OnWindowDirtyStateChange(dirty);
+                }
             }
         }
     }
