@@ -121,8 +121,8 @@ namespace Dorvero.Outlook.Extension.Library
                 {
                     if (currentRow.ToLower().Substring(0, tester.Length) == tester.ToLower())
                     {
-                        // Cc and Bcc also drop their last character after the space.
-                        Cc = currentRow.Substring(tester.Length + 1, currentRow.Length - (tester.Length + 1) - 1);
+                        // Cc and Bcc also skip the colon and the following space.
+                        Cc = currentRow.Substring(tester.Length + 1);
                         continue;
                     }
                 }
@@ -131,7 +131,7 @@ namespace Dorvero.Outlook.Extension.Library
                 {
                     if (currentRow.ToLower().Substring(0, tester.Length) == tester.ToLower())
                     {
-                        Bcc = currentRow.Substring(tester.Length + 1, currentRow.Length - (tester.Length + 1) - 1);
+                        Bcc = currentRow.Substring(tester.Length + 1);
                         continue;
                     }
                 }
