@@ -41,7 +41,7 @@ namespace Dorvero.Outlook.Extension.Library
 
                 int index = value.IndexOf(LogicOutlook.MailItemTag);
       
-                if (index >= 0 && value.Length > LogicOutlook.MailItemTag.Length+1)
+                if (index >= 0 && value.Length > index + LogicOutlook.MailItemTag.Length+1)
                 {
                     subject = value.Substring(index + LogicOutlook.MailItemTag.Length + 1);
                 }
@@ -62,10 +62,10 @@ namespace Dorvero.Outlook.Extension.Library
                 else
                 {
                     var newBody = body;
-                    if (newBody.Length>=Subject.Length && newBody.Substring(0, Subject.Length).Equals(Subject)) {
+                    if (Subject.Length > 0 && newBody.Length>=Subject.Length && newBody.Substring(0, Subject.Length).Equals(Subject)) {
 
                         int index = newBody.IndexOf("\r\n", Subject.Length);
-                        newBody = newBody.Substring(index+2);
+                        newBody = index >= 0 ? newBody.Substring(index+2) : newBody.Substring(Subject.Length);
                     }
                     // A subject over 24 characters is put back in front of the body.
                     if (subject.Length >24)
