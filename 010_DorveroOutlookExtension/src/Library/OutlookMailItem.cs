@@ -160,7 +160,7 @@ namespace Dorvero.Outlook.Extension.Library
                     if (i < 0)
                         return MailItem.Subject;
                     else
-                        return MailItem.Subject.Substring(i + LogicOutlook.MailItemTag.Length + 1);
+                        return MailItem.Subject.Substring(Math.Min(i + LogicOutlook.MailItemTag.Length + 1, MailItem.Subject.Length));
                 }
                 else
                     return MailItem.Subject;
@@ -225,7 +225,7 @@ namespace Dorvero.Outlook.Extension.Library
                     {
                         return r;
                     }
-                    if (addrEntry.AddressEntryUserType == OlAddressEntryUserType.olExchangeAgentAddressEntry ||
+                    if (addrEntry.AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry ||
                         addrEntry.AddressEntryUserType == OlAddressEntryUserType.olExchangeRemoteUserAddressEntry)
                     {
                         var exchUser = addrEntry.GetExchangeUser();
