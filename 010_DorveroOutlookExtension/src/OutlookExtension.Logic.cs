@@ -127,8 +127,10 @@ namespace Dorvero.Outlook.Extension
         public void GetItems()
         {
             Items.Clear();
+            var appointments = Appointments;
+            if (appointments == null) return;
             // Handle regular items
-            foreach (Outlook.AppointmentItem item in Appointments)
+            foreach (Outlook.AppointmentItem item in appointments)
             {
                 try
                 {
@@ -281,16 +283,19 @@ namespace Dorvero.Outlook.Extension
             // answer other than Yes returns false and nothing is written.
             if (outlookMailItem.Exported)
             {
-                DialogResult result = MessageBox.Show(new Form
+                using (var owner = new Form
                 {
                     TopMost = true,
                     StartPosition = FormStartPosition.CenterScreen
-                },
-                EmneLabel + ": " + outlookMailItem.Subject + "\n" + GemSendEmailAgainLabel,
-                SaveEmailLabel,
-                MessageBoxButtons.YesNo,
-                MessageBoxIcon.Question);
-                if (result != DialogResult.Yes) return false;
+                })
+                {
+                    DialogResult result = MessageBox.Show(owner,
+                    EmneLabel + ": " + outlookMailItem.Subject + "\n" + GemSendEmailAgainLabel,
+                    SaveEmailLabel,
+                    MessageBoxButtons.YesNo,
+                    MessageBoxIcon.Question);
+                    if (result != DialogResult.Yes) return false;
+                }
             }
             // The .msg file is written first, because ExportMail and SaveMeo refer to the saved
             // message.
@@ -314,9 +319,9 @@ namespace Dorvero.Outlook.Extension
             {
                 mailItem.Subject = subject;
             }
-            // Forwards only when forwarding is on and the given address equals the current user's
-            // own address, compared case-sensitively.
-            if (VidersendEmail && !string.IsNullOrEmpty(employeeEmailAdresse) && OutlookApp.Session.CurrentUser.AddressEntry.Address.Equals(employeeEmailAdresse))
+            // Forwards only when forwarding is on and the given address differs from the current
+            // user's own address, compared case-sensitively.
+            if (VidersendEmail && !string.IsNullOrEmpty(employeeEmailAdresse) && !AddressEntry.Equals(employeeEmailAdresse))
             {
                 Outlook.MailItem newmail = OutlookApp.CreateItem(Outlook.OlItemType.olMailItem) as Outlook.MailItem;
                 newmail = mailItem.Forward();
