@@ -25,7 +25,7 @@ namespace Dorvero.Core.Config.Library
 
       foreach (string line in list)
       {
-        if (string.IsNullOrEmpty(line) || (line[0] == '#') || (line[0] == '/' && line[1] == '/'))
+        if (string.IsNullOrEmpty(line) || (line[0] == '#') || (line[0] == '/' && line.Length > 1 && line[1] == '/'))
         {
           continue;
         }
