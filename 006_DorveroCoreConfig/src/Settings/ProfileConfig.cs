@@ -65,6 +65,7 @@ namespace Dorvero.Core.Config.Settings
             }
             catch (System.Exception)
             {
+                throw;
             }
         }
     }
