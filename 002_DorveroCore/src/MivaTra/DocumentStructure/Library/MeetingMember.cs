@@ -16,7 +16,7 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
 
         public string K_at { get; internal set; }
 
-        public string ToString()
+        public override string ToString()
         {
             string buffer = string.Empty;
             if (!string.IsNullOrEmpty(Deltag))
