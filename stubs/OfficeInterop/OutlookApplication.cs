@@ -21,7 +21,7 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlMeetingStatus { olNonMeeting, olMeetingReceived }
     public enum OlSensitivity { olNormal, olPrivate }
     public enum OlUserPropertyType { olText, olYesNo }
-    public enum OlAddressEntryUserType { olSmtpAddressEntry, olExchangeAgentAddressEntry, olExchangeRemoteUserAddressEntry }
+    public enum OlAddressEntryUserType { olSmtpAddressEntry, olExchangeUserAddressEntry, olExchangeRemoteUserAddressEntry }
 
     public class Application
     {

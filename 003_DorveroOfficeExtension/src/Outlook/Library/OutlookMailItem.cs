@@ -241,7 +241,7 @@ namespace Dorvero.Office.Extension.Outlook.Library
                         return tmpSubject;
                     }
 
-                    return tmpSubject.Substring(foundIndex + LogicOutlook.MailItemTag.Length + 1);
+                    return tmpSubject.Substring(Math.Min(foundIndex + LogicOutlook.MailItemTag.Length + 1, tmpSubject.Length));
                 }
 
                 return tmpSubject;
@@ -313,7 +313,7 @@ namespace Dorvero.Office.Extension.Outlook.Library
                     }
 
 
-                    if (oAE.AddressEntryUserType == OlAddressEntryUserType.olExchangeAgentAddressEntry ||
+                    if (oAE.AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry ||
                         oAE.AddressEntryUserType == OlAddressEntryUserType.olExchangeRemoteUserAddressEntry)
                     {
                         ExchangeUser oExchUser = oAE.GetExchangeUser();
