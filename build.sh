@@ -4,16 +4,16 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 projects=(
-  002_DorveroCore/Dorvero.Core.csproj
+  Dorvero.Core/Dorvero.Core.csproj
   tests/Core.Tests/Core.Tests.csproj
   stubs/OfficeInterop/OfficeInterop.csproj
-  003_DorveroOfficeExtension/Dorvero.Office.Extension.csproj
+  Dorvero.Office.Extension/Dorvero.Office.Extension.csproj
   tests/Office.Tests/Office.Tests.csproj
   stubs/AppServer/AppServer.csproj
   tests/Server.Tests/Server.Tests.csproj
-  004_DorveroOutlookSynkronisering/Dorvero.Outlook.Synkronisering.csproj
+  Dorvero.Outlook.Synkronisering/Dorvero.Outlook.Synkronisering.csproj
   tests/Sync.Tests/Sync.Tests.csproj
-  001_Framework/OutlookAddins.csproj
+  OutlookAddins/OutlookAddins.csproj
   stubs/OutlookHost/OutlookHost.csproj
   tests/AddIn.Tests/AddIn.Tests.csproj
 )

@@ -1,7 +1,7 @@
 namespace Dorvero.Office.Extension.Outlook
 {
     /// <summary>
-    /// Version numbers written to the filed item's .meo (the values 010 writes as literals).
+    /// Version numbers written to the filed item's .meo (the values Dorvero.Outlook.Extension writes as literals).
     /// </summary>
     public enum ExportType
     {
