@@ -283,7 +283,7 @@ namespace Dorvero.Core.MivaTra.FileServer
             {
                 // A failed move leaves the attached file in place, and returning false lets the
                 // caller try again later.
-                if (!File.Exists(updateFileName)) AttachedFile.MoveTo(updateFileName);
+                AttachedFile.MoveTo(updateFileName);
                 UpdateFile = new FileInfo(updateFileName);
             }
             catch (Exception)

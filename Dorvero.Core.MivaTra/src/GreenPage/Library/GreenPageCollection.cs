@@ -49,7 +49,7 @@ namespace Dorvero.Core.MivaTra.GreenPage.Library
                 new GreenPageOptionItem(
                     Functions.GetIntValue(lines[7], 0),// index
                     lines[8],// input
-                    lines[16], // beregn0
+                    lines[19], // beregn0
                     lines[11],// enhed
                     lines[12],// pris
                     lines[13],// textCode
@@ -57,7 +57,7 @@ namespace Dorvero.Core.MivaTra.GreenPage.Library
                     lines[15],// textDefault
                     lines[18], // prisPerCode
                     lines[19], // basisPris
-                    lines[17], // beregn1
+                    lines[22], // beregn1
                     lines[20], // costPris1
                     lines[21], // costPris2
                     lines[22], // costPris3
