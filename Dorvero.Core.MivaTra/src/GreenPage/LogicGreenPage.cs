@@ -126,7 +126,7 @@ namespace Dorvero.Core.MivaTra.GreenPage
                 {
                     int ifieldIndex = Functions.GetIntValue(SettingsForm.Fields[c[3] + (int)i].Value, 0);
                     if (ifieldIndex >= 0) ifieldIndex -= 1;
-                    if (Items[ifieldIndex].SelectedOption != null) Items[ifieldIndex].SelectedOption.TextDefault = SettingsForm.Fields[c[4] + (int)i].Value;
+                    if (ifieldIndex >= 0 && ifieldIndex < Items.Count && Items[ifieldIndex].SelectedOption != null) Items[ifieldIndex].SelectedOption.TextDefault = SettingsForm.Fields[c[4] + (int)i].Value;
                 }
                 //amount unit
                 if (!string.IsNullOrEmpty(SettingsForm.Fields[c[1] + (int)i].Value))

@@ -208,15 +208,15 @@ namespace Dorvero.Core.MivaTra.Library
             {
                 if (employee == dorveroParameter.EmployeeItems[0])
                     continue;
-                // Each add runs in turn on the calling thread, so the employees are present
-                // when this returns.
-                Add(employee.Initials);
+                // Each add runs on a pool thread without waiting, so this returns before the
+                // employees are present; the adds take turns.
+                GetAndAddEmployee(employee.Initials);
             }
         }
 
         public async void GetAndAddEmployee(string initials)
         {
-            await System.Threading.Tasks.Task.Run(() => Add(initials));
+            await System.Threading.Tasks.Task.Run(() => { lock (this) Add(initials); });
         }
 
         /// <summary>

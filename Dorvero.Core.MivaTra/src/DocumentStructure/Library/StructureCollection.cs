@@ -138,6 +138,7 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
             item.FejlGrund.Clear();
             item.MeetingMembers.Clear();
             item.SignInAndOuts.Clear();
+            item.CarbonCopyings.Clear();
             GetData(item);
             GetSignInOut(item, 1);
             GetMeeting(item, 1);

@@ -64,7 +64,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
         /// </summary>
         public string GetFieldValue(int id)
         {
-            if (id < 0 || Owner.FieldCount < id || id >= _felts.Length)
+            if (id < 0 || Owner.FieldCount <= id || id >= _felts.Length)
                 return string.Empty;
             return _felts[id].TrimEnd();
         }
