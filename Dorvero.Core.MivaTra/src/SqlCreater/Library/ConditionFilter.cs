@@ -285,8 +285,8 @@ namespace Dorvero.Core.MivaTra.SqlCreater.Library
         /// </summary>
         public new void Remove(ConditionFilter item)
         {
-            base.Remove(item);
-            this.OnItemRemoved(item);
+            if (base.Remove(item))
+                this.OnItemRemoved(item);
         }
 
         /// <summary>

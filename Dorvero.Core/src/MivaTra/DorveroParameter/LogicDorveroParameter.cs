@@ -400,7 +400,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter
                     var thePrimaryField = AktivUnit.Fields.PrimaryField?.G != 13
                         ? AktivUnit.Fields.PrimaryKey
                         : AktivUnit.Fields.PrimaryKeyAsPasswordProtected;
-                    return AktivUnit.Fields.Count < 2
+                    return AktivUnit.Fields.Count < 3
                         ? thePrimaryField
                         : AktivUnit.Fields[2].Value.TrimEnd() + ": " +
                           thePrimaryField;

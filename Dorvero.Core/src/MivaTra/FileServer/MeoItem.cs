@@ -291,6 +291,7 @@ namespace Dorvero.Core.MivaTra.FileServer
             {
                 j = adresse.IndexOf(')', index);
             }
+            if (j < 0) return TrimEmailAdresse(adresse);
 
             string buffer = adresse.Substring(index, j - index);
             if (buffer.IndexOf('@', 0) >= 0)

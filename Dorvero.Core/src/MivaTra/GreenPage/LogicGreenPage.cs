@@ -100,7 +100,7 @@ namespace Dorvero.Core.MivaTra.GreenPage
                 int idx = Functions.GetIntValue(SettingsForm.Fields[startArray[1] + i].Value, 0);
                 if (idx >= 0) idx--;
 
-                if (idx >= 0)
+                if (idx >= 0 && idx < Items.Count)
                 {
                     if ((!string.IsNullOrEmpty(SettingsForm.Fields[startArray[3] + i].Value)) && Items[idx].SelectedOption != null) Items[idx].SelectedOption.Amount = SettingsForm.Fields[startArray[3] + i].Value;
                     if ((!string.IsNullOrEmpty(SettingsForm.Fields[startArray[4] + i].Value)) && Items[idx].SelectedOption != null) Items[idx].SelectedOption.TextDefault = SettingsForm.Fields[startArray[4] + i].Value;

@@ -89,7 +89,7 @@ namespace Dorvero.Core.MivaTra.Library
         {
             Employee item = Get(initials);
 
-            if (item == null || item.Checked.Equals(state)) return;
+            if (item == null || (item.Aktiv && item.Checked.Equals(state))) return;
 
             item.SetChecked(state);
 

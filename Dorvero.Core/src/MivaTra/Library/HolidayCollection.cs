@@ -38,7 +38,7 @@ namespace Dorvero.Core.MivaTra.Library
 
         public Holiday ByDate(DateTime date)
         {
-            return Find(holiday => holiday.StartDate <= date.Date && holiday.EndDate >= date.Date);
+            return Find(holiday => holiday.StartDate.Date <= date.Date && holiday.EndDate >= date.Date);
         }
 
         public void GetHoliday()

@@ -24,7 +24,7 @@ namespace Dorvero.Core.MivaTra.DocumentStructure.Library
         public override string ToString()
         {
             return Signer + "\t" + Start.ToString("dd.MM.yyyy HH:mm") + "\t" + End.ToString("dd.MM.yyyy HH:mm") + "\t" +
-                String.Format("{0:D2}:{1:D2}\t{2}\t{3}", this.TidUsed.Hours, TidUsed.Minutes, Siot, Body);
+                String.Format("{0:D2}:{1:D2}\t{2}\t{3}", (int)this.TidUsed.TotalHours, TidUsed.Minutes, Siot, Body);
         }
     }
 

@@ -136,6 +136,7 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             pGhostFile pGhostFile = new pGhostFile(OutPutFile.FullName, BasePath.GhostFolder);
             if ((System.IO.File.Exists(OutPutFile.FullName)) && (FsrMessage != ("AMEND")))
             {
+                IO.RemoveFileAttributes(OutPutFile.FullName, FileAttributes.ReadOnly);
                 System.IO.File.Delete(OutPutFile.FullName);
             }
             if ((System.IO.File.Exists(OutPutFile.FullName)) && (FsrMessage == ("AMEND")))
