@@ -113,7 +113,6 @@ namespace Dorvero.Outlook.Synkronisering
             catch (MivaTraException ex)
             {
                 Log.Message(string.Concat("DorveroException(", ex.Message, ")"));
-                ConfigLogic.ThreadRuning = false;
                 SocketLogic.Close();
                 return;
             }

@@ -87,10 +87,8 @@ namespace Dorvero.Office.Extension.Excel
                     string valueString = lineParts[2 + lineNr * 3];
 
                     if (code == 1)
-                        fontstyle = 0;
-
-                    if (code == 1)
                     {
+                        fontstyle = 0;
                         if (ToInt(valueString, 0) == 1)
                             backgoundcolor = 6;
                         if (ToInt(valueString, 0) == 2)
@@ -108,9 +106,8 @@ namespace Dorvero.Office.Extension.Excel
                     if (code == 3)
                         note = this.ExcelRow.LogicExcel.TrimStartAndEnd(valueString, '\"').Replace(@"&#10","\n");
                     if (code == 4)
-                        border = Borders.None;
-                    if (code == 4)
                     {
+                        border = Borders.None;
                         if (valueString[0] == '1')
                             border = border | Borders.Left;
                         if (valueString[1] == '1')
@@ -120,8 +117,6 @@ namespace Dorvero.Office.Extension.Excel
                         if (valueString[3] == '1')
                             border = border | Borders.Buttom;
                     }
-                    if (code == 5)
-                        format = "@";
                     if (code == 5)
                         format = valueString;
                 }

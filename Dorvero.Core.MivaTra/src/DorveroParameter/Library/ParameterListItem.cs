@@ -59,12 +59,12 @@ namespace Dorvero.Core.MivaTra.DorveroParameter.Library
             }
         }
         /// <summary>
-        /// The guard rejects ids above FieldCount, which is the shortest row's length. A negative id,
-        /// or an id past this row's own fields, also returns empty text.
+        /// The guard rejects ids at or above FieldCount, which is the shortest row's length, so no
+        /// row is read past its own fields. A negative id also returns empty text.
         /// </summary>
         public string GetFieldValue(int id)
         {
-            if (id < 0 || Owner.FieldCount <= id || id >= _felts.Length)
+            if (id < 0 || Owner.FieldCount <= id)
                 return string.Empty;
             return _felts[id].TrimEnd();
         }
