@@ -244,13 +244,17 @@ namespace Dorvero.Core.Communication
         {
             lock (socketSyncRoot)
             {
-                // When reconnecting to the recorded host fails, Pipe returns an empty array
-                // instead of throwing.
+                // When no host is recorded or reconnecting to it fails, Pipe returns an empty
+                // array instead of throwing.
                 if (!Connected)
                 {
                     try
                     {
                         Connect(CurrentHost.Hostname, CurrentHost.Port);
+                    }
+                    catch (NullReferenceException)
+                    {
+                        return new byte[0];
                     }
                     catch (CommunicationException)
                     {

@@ -67,7 +67,7 @@ namespace AddIn.Tests
             File.WriteAllLines(Ini, new[]
             {
                 "[SERVERS]", "1=127.0.0.1," + port + ",ACME,S", "[TOOLBAR]", "1=TabReadMessage,0",
-                "[OUTLOOK]", "00=" + Dir, "01=" + User, "02=", "03=0",
+                "[OUTLOOK]", "00=" + Dir, "01=" + User, "02=", "03=15",
             });
         }
 
@@ -203,7 +203,8 @@ namespace AddIn.Tests
 
         // J2, J3: on the first run the first click asks for the shared INI, the next opens the
         // settings window for the missing password; closing it saves the settings, the password
-        // encrypted, and a click then needs no window.
+        // encrypted and an interval of 0 that turns the INI's automatic sync off, and a click then
+        // needs no window.
         [Fact]
         public void FirstRunAsksForTheIniThenTheSettingsWhichAreSaved()
         {
@@ -226,11 +227,14 @@ namespace AddIn.Tests
             Find<TextBox>(settings, "textBox_username").Text = "jdoe";
             Find<TextBox>(settings, "textBox_password").Text = "secret";
             Find<TextBox>(settings, "textBox_exportPath").Text = Dir;
+            Assert.Equal("15", Find<TextBox>(settings, "textBox_interval").Text);
+            Find<TextBox>(settings, "textBox_interval").Text = "0";
             Find<Button>(settings, "button_Luk").PerformClick();
 
             string profile = File.ReadAllText(Path.Combine(User, "ProfileConfig.xml"));
             Assert.DoesNotContain("secret", profile);
             Assert.Equal("secret", Cryption.Decrypt(ProfileConfig.Load(Path.Combine(User, "ProfileConfig.xml")).DorveroPassword));
+            Assert.Equal(0, ProfileConfig.Load(Path.Combine(User, "ProfileConfig.xml")).SyncInterval);
             Assert.Equal(Dir, pwdSettings.Load(Path.Combine(User, "userSettings.xml")).DorveroWorkingDirectory);
             ribbon.OnExportMailButtonExploder(export);
             Assert.Same(settings, ribbon.SettingsPost);

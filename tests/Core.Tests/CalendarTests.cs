@@ -97,5 +97,39 @@ namespace Core.Tests
                 Assert.Equal("Jane Doe", calendar.Employees.Get("JD").Name);
             }
         }
+
+        // A first answer with no lines leaves no categories and the pass still ends; a disposed
+        // calendar reads its file no more.
+        [Fact]
+        public void EmptyAnswerEndsThePassAndDisposeEndsTheTimer()
+        {
+            using (var server = new FrameServer("\0/mess=0,0,0,\0(0,1,96,512,512)3\u00042\u0004JD\0", Employee("Jane Doe"), "\0/form=16,634,24,80,0,1\0/mess=0,0,0,\0"))
+            {
+                var calendar = new LogicCalendar(MivaTra(server.Port), Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+                Assert.True(SpinWait.SpinUntil(() => calendar.Employees.Count == 1, 5000));
+                var loaded = false;
+                EventHandler<CalendarItemEventArgs> onAdded = (s, e) => { };
+                calendar.ItemLoaded += (s, e) => loaded = true;
+                calendar.ItemAdded += onAdded;
+
+                Assert.True(SpinWait.SpinUntil(() => loaded, 5000));
+                Stop(calendar, onAdded);
+                Assert.Contains(server.Requests, r => r.Contains("/enq?=D634JD"));
+                Assert.Empty(calendar.Categorys);
+            }
+
+            var file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            File.WriteAllBytes(file, Cp1252.GetBytes(Header + "\r\n" + Meeting + "\u0007JD\u0004Jane Doe\r\n"));
+            using (var server = new FrameServer("\0/mess=0,0,0,\0", "\0/form=16,614,24,80,0,1\0()INIT\tName\0()JD\tJane Doe\0/mess=0,0,0,\0", Employee("Jane Doe")))
+            {
+                var calendar = new LogicCalendar(MivaTra(server.Port), file);
+                calendar.Dispose();
+                var added = 0;
+                calendar.ItemAdded += (s, e) => added++;
+
+                Assert.False(SpinWait.SpinUntil(() => added > 0, 2000));
+                CommunicationLogic.GetInstance().Close();
+            }
+        }
     }
 }

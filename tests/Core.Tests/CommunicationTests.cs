@@ -52,8 +52,11 @@ namespace Core.Tests
                 socket.ChangeServer(new HostServer("127.0.0.1", server.Port), false);
                 LogicConfig.GetInstance().switches.LGNB = 964;
                 var mivaTra = new LogicMivaTra();
+                var cookies = new System.Collections.Generic.List<string>();
+                socket.CookieColliection.DorveroCookieChanged += (s, e) => cookies.Add(e.Item?.Guid);
 
                 var login = mivaTra.InitLogin();
+                Assert.Null(cookies.First());
                 Assert.Equal("\0/enq?=D964\tTForm2\0/vers=52\0", server.NextRequest());
                 Assert.Equal(964, login.AktivUnit.Form.Number);
                 Assert.Equal(6, login.AktivUnit.Fields.Count);

@@ -48,7 +48,7 @@ namespace Core.Tests
             File.WriteAllLines(file, new[]
             {
                 Field("NAME", "0030", " ", "ORDERS"), Field("AMOUNT", "0010", "N", "ORDERS"), Field("AMOUNT", "0010", "N", "ITEMS"),
-                Word("AND", "AND"), Word("OR", "OR"), Word("=", "="), Word("<>", "!="), Word(">=", "!<"), Word("<=", "!>"),
+                Word("AND", "AND"), Word("OR", "OR"), Word("=", "="), Word("<>", "!="), Word(">=", "!<"), Word("<=", "!>"), Word("FROM", "!<"),
             });
             return file;
         }
@@ -72,7 +72,8 @@ namespace Core.Tests
             using (var server = new FrameServer("\0/mess=0,0,0,\0(0,1,2690,24,24)Orders\0", "\0/mess=0,0,0,\0(0,1,2690,24,24)Items\0"))
             {
                 var query = "NAME = \"Smith Jones\" AND (B.AMOUNT >= 10 AND B.AMOUNT <= 20)";
-                var creater = new LogicSqlCreater(MivaTraWithTabs(server.Port), DefinitionFile(), query, true);
+                var mivaTra = MivaTraWithTabs(server.Port);
+                var creater = new LogicSqlCreater(mivaTra, DefinitionFile(), query, true);
 
                 Assert.StartsWith("\0/get =2,1,ORDERS", server.NextRequest());
                 Assert.Equal(new[] { "Orders", "Items" }, new[] { creater.SqlTables[0].Name, creater.SqlTables[1].Name });
@@ -86,6 +87,22 @@ namespace Core.Tests
                 creater.BreakDownSql("B.AMOUNT <= 4");
                 creater.BreakDownSql(query);
                 Assert.Equal(query, creater.BuildSql());
+
+                // A known table is not asked for again; a range opened on one word does not take
+                // the next word's bound; an operator word means its operator; an incomplete
+                // condition is dropped.
+                creater.SqlTables.Add("ORDERS", 0);
+                Assert.Equal(2, creater.SqlTables.Count);
+                creater.BreakDownSql("NAME >= A AND B.AMOUNT >= 5");
+                Assert.Equal("NAME >= A AND B.AMOUNT >= 5", creater.BuildSql());
+                creater.BreakDownSql("B.AMOUNT FROM 10");
+                Assert.Equal("B.AMOUNT >= 10", creater.BuildSql());
+                creater.BreakDownSql("NAME =");
+                Assert.Empty(creater.ConditionFilters);
+
+                // Loading without waiting: a failed load leaves DataDone false and the process running.
+                var failed = new LogicSqlCreater(mivaTra, DefinitionFile(), "NAME LIKE Smith", false);
+                Assert.False(System.Threading.SpinWait.SpinUntil(() => failed.DataDone, 1000));
                 CommunicationLogic.GetInstance().Close();
             }
         }
@@ -107,6 +124,11 @@ namespace Core.Tests
 
                 var second = creater.ConditionFilters.Add("NAME");
                 second.FilterLines.Add(new FilterLine(second, "Brown"));
+                Assert.Equal("(NAME <> Smith AND NAME <> Jones) OR (NAME = Brown)", creater.BuildSql());
+
+                // A last group with no values adds nothing.
+                var empty = creater.ConditionFilters.Add("NAME");
+                empty.FilterLines.Add(new FilterLine(empty, ""));
                 Assert.Equal("(NAME <> Smith AND NAME <> Jones) OR (NAME = Brown)", creater.BuildSql());
                 CommunicationLogic.GetInstance().Close();
             }

@@ -136,12 +136,12 @@ public class OfficeJobsTests
         }
         string data = Path.Combine(dir, "flet.txt");
         // A value of 250 characters or more is put in by another path; its tag isn't in the template.
-        File.WriteAllText(data, "NAVN;DIVERSE_DOK;NOTE\r\n\"Jens Hansen\";\"brev1\";\"" + new string('x', 300) + "\"\r\n");
+        File.WriteAllText(data, "NAVN;DIVERSE_DOK;NOTE\r\n\"Hansen+Co\";\"brev1\";\"" + new string('x', 300) + "\"\r\n");
         new BrevFlet(template, data, Path.Combine(dir, "ud")).Run();
 
         using (WordprocessingDocument result = WordprocessingDocument.Open(Path.Combine(dir, "ud", "brev1.docx"), false))
         {
-            Assert.Equal("Kære Jens Hansen", result.MainDocumentPart.Document.Body.InnerText);
+            Assert.Equal("Kære Hansen+Co", result.MainDocumentPart.Document.Body.InnerText);
             Assert.Equal("Dok brev1", result.MainDocumentPart.HeaderParts.Single().Header.InnerText);
         }
         File.WriteAllText(data, "");
@@ -153,12 +153,14 @@ public class OfficeJobsTests
     {
         var (app, logic) = Store();
         string eml = Path.Combine(dir, "D4711.eml");
-        File.WriteAllText(eml, Eml.Replace("To: me@firma.dk", "To: a@x.dk, b@x.dk"));
+        // An inline part without a file name comes along under its content id.
+        File.WriteAllText(eml, Eml.Replace("To: me@firma.dk", "To: a@x.dk, b@x.dk").Replace("--b--",
+            "--b\r\nContent-Type: image/png\r\nContent-Id: <logo@firma>\r\nContent-Transfer-Encoding: base64\r\n\r\niVBORw0K\r\n--b--"));
         logic.CreateOutlookMail(logic.ReadEmlFile(eml));
 
         Outlook.MailItem mail = (Outlook.MailItem)app.ActiveInspector().CurrentItem;
         Assert.Equal(("a@x.dk; b@x.dk", "Tilbud", "D4711"), (mail.To, mail.Subject, mail.BillingInformation));
-        Assert.Equal("tilbud.pdf", mail.Attachments[1].FileName);
+        Assert.Equal(("tilbud.pdf", "logo@firma"), (mail.Attachments[1].FileName, mail.Attachments[2].FileName));
         Assert.True(mail.ItemProperties["SendMeBack"].Value);
     }
 }

@@ -81,6 +81,10 @@ namespace Dorvero.Core.MivaTra.Calendar {
 
         public void Dispose()
         {
+            // A pass still running starts the timer again, but its ticks then reach no handler.
+            CalendarTimer.Elapsed -= GetCalendarTimer_ElapsedAsync;
+            CalendarTimer.Stop();
+            Employees.WhoIsOnlineTimer.Stop();
         }
 
         public event EventHandler<CalendarItemEventArgs> ItemAdded;
@@ -214,9 +218,9 @@ namespace Dorvero.Core.MivaTra.Calendar {
 
             }
 
-            // With no item lines, the employee is added as a group of the first category. This
-            // requires at least one category.
-            if (dataParameter.CalendarItems.Count <= 1 && Categorys[0].CategoryGroups != null) {
+            // With no item lines, the employee is added as a group of the first category, if there
+            // is one.
+            if (dataParameter.CalendarItems.Count <= 1 && Categorys.FirstOrDefault()?.CategoryGroups != null) {
 
                 Employee employee = Employees.Get(userId);
                 Categorys[0].CategoryGroups.Add(new DorveroCategoryItem(0, employee.Initials, employee.Name));

@@ -76,9 +76,10 @@ namespace Dorvero.Core.MivaTra.DocumentStructure
         /// <summary>
         /// Indlæser dokumentstrukturen
         /// </summary>
-        private async void LoadDocumentStructure()
+        private async Task LoadDocumentStructure()
         {
-            // async void: an exception in the load cannot be awaited by the caller.
+            // The constructor does not wait for the returned task, so an exception in the load
+            // ends that task and Loaded stays false.
             await Task.Run(() => GetDocumentStructure());
         }
 
@@ -107,10 +108,10 @@ namespace Dorvero.Core.MivaTra.DocumentStructure
                 }
                 StructureItems.Add(new StructureItem(entryId));
             }
-            // Listeners are notified before _loaded is set, so Loaded still reads false inside the
-            // handler.
-            OnDocumentStructureLoaded(new EventArgs());
+            // _loaded is set before listeners are notified, so a caller that subscribes and then
+            // reads Loaded does not miss the load.
             _loaded = true;
+            OnDocumentStructureLoaded(new EventArgs());
         }
         #endregion
         #region EVENTS

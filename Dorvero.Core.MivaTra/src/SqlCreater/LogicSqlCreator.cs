@@ -235,10 +235,10 @@ namespace Dorvero.Core.MivaTra.SqlCreater
         }
 
         /// <summary>
-        /// async void: exceptions thrown here are not returned to the constructor's caller, and
-        /// DataLoaded is not raised if a step throws.
+        /// The constructor does not wait for the returned task: a step that throws ends it, so
+        /// DataLoaded is not raised and DataDone stays false.
         /// </summary>
-        private async void GetData(string sqlString)
+        private async Task GetData(string sqlString)
         {
             await Task.Run(() => this.GetHeader());
             await Task.Run(() => this.GetItems());
@@ -415,8 +415,8 @@ namespace Dorvero.Core.MivaTra.SqlCreater
             }
 
             // Second half of a range: fills ToValue of the line opened by the previous condition
-            // instead of adding a new line.
-            if(filter.Type == 1 && this.doubleRun == 1)
+            // on the same word instead of adding a new line.
+            if(filter.Type == 1 && this.doubleRun == 1 && filter.FilterLines.Count > 0)
             {
                 filter.FilterLines.Last().ToValue = value;
                 this.doubleRun = 0;
@@ -425,7 +425,7 @@ namespace Dorvero.Core.MivaTra.SqlCreater
             {
                 FilterLine filterLine = new FilterLine(filter, value);
 
-                if (compare == ">=" || compare == "<=" || compare == "!<" || compare == "!>" || compare == "<" || compare == ">")
+                if (functionItem.Key1 == ">=" || functionItem.Key1 == "<=" || functionItem.Key1 == "!<" || functionItem.Key1 == "!>" || functionItem.Key1 == "<" || functionItem.Key1 == ">")
                 {
                     filterLine.Interval = true;
                 }
@@ -485,7 +485,7 @@ namespace Dorvero.Core.MivaTra.SqlCreater
                 if ((splitPos % 4 == 3 && sqlString[i] == ' ' && !betweenSting) || sqlString.Length == i)
                 {
                     // Incomplete conditions are dropped silently.
-                    if (splitNodes[0].Length > 0 && splitNodes[1].Length > 0 && splitNodes[2].Length > 0) this.SetValuesInList(splitNodes[0], splitNodes[1], splitNodes[2], inStat);
+                    if (!String.IsNullOrEmpty(splitNodes[0]) && !String.IsNullOrEmpty(splitNodes[1]) && !String.IsNullOrEmpty(splitNodes[2])) this.SetValuesInList(splitNodes[0], splitNodes[1], splitNodes[2], inStat);
                     splitNodes = new String[4];
                     inStat = false;
                 }
@@ -742,9 +742,9 @@ namespace Dorvero.Core.MivaTra.SqlCreater
             }
 
             // ==> Blank 
-            if (sqlString.Length > 0) sqlString += " " + this.FunctionCollection.GetConForDefaultValue("OR") + " ";
+            if (sqlString.Length > 0 && sqlSub.Length > 0) sqlString += " " + this.FunctionCollection.GetConForDefaultValue("OR") + " ";
             // Earlier groups are wrapped in parentheses; a single group is emitted bare.
-            if (sqlString.Length > 0) sqlString += "(" + sqlSub + ")"; else sqlString += sqlSub;
+            if (sqlString.Length > 0 && sqlSub.Length > 0) sqlString += "(" + sqlSub + ")"; else sqlString += sqlSub;
             if (sqlString.Length > 0) return sqlString;
 
             return "";

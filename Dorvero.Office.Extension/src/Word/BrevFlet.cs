@@ -192,7 +192,7 @@ namespace Dorvero.Office.Extension.Word
         void CreateWordLinks()
         {
             ReplaceWords.Clear();
-            string[] allLines = File.ReadAllLines(DataFile.FullName, Encoding.UTF7);
+            string[] allLines = File.ReadAllLines(DataFile.FullName, Encoding.GetEncoding("iso-8859-1"));
             if (allLines.Count() < 1) { throw new NoLinesFoundException(DataFile.FullName); }
 
             List<string> newLines = new List<string>() { allLines[0] };

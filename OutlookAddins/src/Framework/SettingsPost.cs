@@ -283,14 +283,14 @@ namespace Framework
 
                 // Sync Start op
                 ConfigLogic.ProfileConfig.SyncAtStartUp = checkBox_SyncVedStart.Checked;
-                // GetIntValue is called with 0 as the default. When the result is zero or less and
+                // GetIntValue is called with 0 as the default. When the result is negative and
                 // Outlook holds more than three entries, Outlook[3].Value is used instead. For
-                // example, text "0" with that entry at "15" saves 15. Unless the user is editing
-                // it, the box is then rewritten with the stored value, so the user sees the number
-                // actually saved.
+                // example, text "-1" with that entry at "15" saves 15, while "0" turns automatic
+                // sync off. Unless the user is editing it, the box is then rewritten with the
+                // stored value, so the user sees the number actually saved.
                 var syncInterval = Functions.GetIntValue(textBox_interval.Text, 0);
 
-                if (ConfigLogic.Outlook.Count > 3 && syncInterval <= 0)
+                if (ConfigLogic.Outlook.Count > 3 && syncInterval < 0)
                 {
                     syncInterval = Functions.GetIntValue(ConfigLogic.Outlook[3].Value, 0);
                 }
@@ -517,11 +517,11 @@ namespace Framework
             checkBox_Slave.Checked = ConfigLogic.ProfileConfig.SlaveStatus;
             checkBox_sLog.Checked = ConfigLogic.ProfileConfig.LogSwitch;
 
-            // Applies the same fallback as UpdateSettings, but only in memory: an interval of zero
-            // or less shows the fourth Outlook entry and is saved only by the next UpdateSettings.
+            // Applies the same fallback as UpdateSettings, but only in memory: a negative interval
+            // shows the fourth Outlook entry and is saved only by the next UpdateSettings.
             if (ConfigLogic.Outlook.Count > 3)
             {
-                ConfigLogic.ProfileConfig.SyncInterval = ConfigLogic.ProfileConfig.SyncInterval <= 0 ?
+                ConfigLogic.ProfileConfig.SyncInterval = ConfigLogic.ProfileConfig.SyncInterval < 0 ?
                     Functions.GetIntValue(ConfigLogic.Outlook[3].Value, 0)
                     : ConfigLogic.ProfileConfig.SyncInterval;
             }

@@ -1237,7 +1237,7 @@ namespace OutlookAddins
             }
             if (ConfigLogic.Outlook.Count > 3)
             {
-                ConfigLogic.ProfileConfig.SyncInterval = ConfigLogic.ProfileConfig.SyncInterval <= 0 ? Functions.GetIntValue(ConfigLogic.Outlook[3].Value, 0) : ConfigLogic.ProfileConfig.SyncInterval;
+                ConfigLogic.ProfileConfig.SyncInterval = ConfigLogic.ProfileConfig.SyncInterval < 0 ? Functions.GetIntValue(ConfigLogic.Outlook[3].Value, 0) : ConfigLogic.ProfileConfig.SyncInterval;
             }
             Log.Message(string.Format("InitAutoSynkronisering Interval: {0}", ConfigLogic.ProfileConfig.SyncInterval));
 

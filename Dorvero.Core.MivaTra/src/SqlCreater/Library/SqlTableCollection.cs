@@ -46,7 +46,7 @@ namespace Dorvero.Core.MivaTra.SqlCreater.Library
         public void Add(string key, string title, int index)
         {
             // keys doppelt reinhauen nicht nötig
-            var tableInProgrammCk = this.Find(x => { return x.Key.Equals(key); });
+            var tableInProgrammCk = this.Find(x => { return x.Key.Equals(key.PadRight(24)); });
             // Duplicate keys are ignored silently, and the title and index of the first call are
             // kept.
             if (tableInProgrammCk != null) return;

@@ -6,7 +6,7 @@ namespace Dorvero.Core.Communication.Library
   {
     public DorveroCookieEventArgs(DorveroCookie item)
     {
-      Item = item ?? throw new ArgumentNullException(nameof(item));
+      Item = item;
     }
 
     public DorveroCookie Item { get; }

@@ -99,7 +99,7 @@ namespace Dorvero.Core.MivaTra.DocumentStructure
             LoadDocumentStructure();
         }
 
-        private async void LoadDocumentStructure()
+        private async Task LoadDocumentStructure()
         {
             await Task.Run(() => GetDocumentStructure());
         }
@@ -126,8 +126,8 @@ namespace Dorvero.Core.MivaTra.DocumentStructure
                 }
             }
 
-            OnDocumentStructureLoaded(new EventArgs());
             _loaded = true;
+            OnDocumentStructureLoaded(new EventArgs());
         }
     }
 }

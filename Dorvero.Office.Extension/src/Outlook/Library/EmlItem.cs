@@ -68,8 +68,10 @@ namespace Dorvero.Office.Extension.Outlook.Library
                 if (attachment.IsAttachment || !string.IsNullOrEmpty(attachment.ContentId))
                 {
                     string base64 = GetAttachmentBase64(attachment);
-                    if (Attachment.Find(x => x.Filename == attachment.FileName) == null)
-                        Attachment.Add(new Attachment(attachment.FileName, base64, InputFile.Directory.FullName, attachment.ContentId, attachment.ContentType.MimeType));
+                    // An inline part without a file name is saved under its content id.
+                    string fileName = attachment.FileName ?? attachment.ContentId;
+                    if (Attachment.Find(x => x.Filename == fileName) == null)
+                        Attachment.Add(new Attachment(fileName, base64, InputFile.Directory.FullName, attachment.ContentId, attachment.ContentType.MimeType));
                 }
             }
         }
