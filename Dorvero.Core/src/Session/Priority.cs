@@ -679,11 +679,8 @@ namespace Dorvero.Core.Session
         /// <param name="item">The item.</param>
         public void Close(Priority item)
         {
+            // Remove already clears Aktiv when it was this item.
             Remove(item);
-            if (ReferenceEquals(Aktiv, item))
-            {
-                Aktiv = null;
-            }
         }
 
         /// <summary>
